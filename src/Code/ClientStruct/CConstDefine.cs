@@ -1,0 +1,10 @@
+namespace OBVOLIX.FenraRa.GameData
+{
+    public class CConstDefine
+    {
+        public CConstDefine()
+        {
+            
+        }
+    }
+}

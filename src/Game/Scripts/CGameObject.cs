@@ -1,0 +1,4 @@
+public abstract class CGameObject
+{
+	private uint m_un32Id;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CPanelRoot : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

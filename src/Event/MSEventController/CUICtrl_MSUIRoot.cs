@@ -42,6 +42,7 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
         m_pcLeaveMessagePanel = transform.FindChild("LeaveMessagePanel").GetComponent<CUICtrl_MessagePanel>();
         m_pcActiveChannelPanel = transform.FindChild("ActiveChannelPanel").GetComponent<CUICtrl_ActiveChannelPanel>();
         m_pcARChannelPanel = transform.FindChild("ARPanel").GetComponent<CUICtrl_ARPanel>();
+        m_pcEnterPasswordPanel = transform.FindChild("EnterPasswordPanel").GetComponent<CUICtrl_EnterPasswordPanel>();
         m_pcLodingPanel = transform.FindChild("LoadPanel");
         m_pcUpdataTip = transform.FindChild("UpdataTip");
 
@@ -91,6 +92,7 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
         }
         
         CGameEvent.AddListener(EGameEvent.eGameEvent_ShowChannelPanel, OnShow_ChannelPanel);
+        CGameEvent.AddListener(EGameEvent.eGameEvent_ShowMainPanel, OnShow_ChannelPanel);
         CGameEvent.AddListener(EGameEvent.eGameEvent_ShowARChannelPanel, OnShow_ARChannelPanel);
         CGameEvent.AddListener(EGameEvent.eGameEvent_ShowManagerPanel, OnShow_ManagerPanel);
         CGameEvent.AddListener(EGameEvent.eGameEvent_ShowEnterPassWordPanel, OnShow_EnterPasswordPanel);
@@ -111,6 +113,7 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
     private void OnDisable()
     {
         CGameEvent.RemoveListener(EGameEvent.eGameEvent_ShowChannelPanel, OnShow_ChannelPanel);
+        CGameEvent.RemoveListener(EGameEvent.eGameEvent_ShowMainPanel, OnShow_ChannelPanel);
         CGameEvent.RemoveListener(EGameEvent.eGameEvent_ShowARChannelPanel, OnShow_ARChannelPanel);
         CGameEvent.RemoveListener(EGameEvent.eGameEvent_ShowManagerPanel, OnShow_ManagerPanel);
         CGameEvent.RemoveListener(EGameEvent.eGameEvent_ShowEnterPassWordPanel, OnShow_EnterPasswordPanel);

@@ -637,7 +637,7 @@ public class CGLCtrl_GameLogic
 
     public string ServerURL
     {
-        get { return "https://app.server.example/FenraRa/"; }
+        get { return Environment.GetEnvironmentVariable("FENRARA_SERVER_URL") ?? "https://app.server.example/FenraRa/"; }
     }
 
     public EasyAR.ImageTargetBehaviour ImageTargetBehaviour
@@ -838,7 +838,7 @@ public class CGLCtrl_GameLogic
 
     IEnumerator ActiveChannel(string pszText)
     {
-        string url = "http://fw.activation.example/index.php?ac=ajax_checkCode2&xy_bianhao=" + pszText + "&xy_id" + CurUser.ID + "+=1&xy_name=" + CurUser.UserName;
+        string url = (Environment.GetEnvironmentVariable("FENRARA_ACTIVATION_URL") ?? "http://fw.activation.example/index.php") + "?ac=ajax_checkCode2&xy_bianhao=" + pszText + "&xy_id" + CurUser.ID + "+=1&xy_name=" + CurUser.UserName;
         WWW www = new WWW(url);
         yield return www;
         if (www.error != null)
@@ -1910,7 +1910,7 @@ public class CGLCtrl_GameLogic
     public IEnumerator DownNewVersion()
     {
         //下载到手机
-        string filePath = "/sdcard/eltafen" + Instance.CurClientInfo.VersionInfo + ".apk";
+        string filePath = "/sdcard/aole" + Instance.CurClientInfo.VersionInfo + ".apk";
         string url = ServerURL + "file/downloadApp.do";
 
         WWW www = new WWW(url);

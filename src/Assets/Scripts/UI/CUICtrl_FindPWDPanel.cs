@@ -252,7 +252,7 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
 
         int random = SecureRandomRange(100000, 1000000);
        
-        String url = "https://yun.tim.qq.com/v5/tlssmssvr/sendsms?sdkappid=" + SmsSdkAppId + "&random=" + random;
+        String url = (Environment.GetEnvironmentVariable("FENRARA_SMS_URL") ?? "https://yun.tim.qq.com/v5/tlssmssvr/sendsms") + "?sdkappid=" + SmsSdkAppId + "&random=" + random;
 
         WWW www = new WWW(url, UTF8Encoding.UTF8.GetBytes(CFunction.GetMsgData(telephone, random)), headers);
         yield return www;

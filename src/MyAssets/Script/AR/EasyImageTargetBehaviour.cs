@@ -115,6 +115,7 @@ namespace EasyAR
             m_pcUVMovie = new List<Transform>();
             m_pcEffectOriScale = new Dictionary<Transform, Vector3>();
             m_pcGraphicRaycaster = GameObject.Find("ASUIRoot").GetComponent<GraphicRaycaster>();
+            CheckLoadTarget();
         }
         /// <summary>
         /// 获取本地ImageTarget信息数组

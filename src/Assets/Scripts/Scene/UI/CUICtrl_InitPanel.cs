@@ -3,7 +3,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using OBVOLIX.FenraRa.GameData;
-using OBVOLIX.FenraRa.UtilityTools;
 
 public class CUICtrl_InitPanel : MonoBehaviour
 {

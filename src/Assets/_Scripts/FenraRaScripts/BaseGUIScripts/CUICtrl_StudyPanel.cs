@@ -214,6 +214,7 @@ public class CUICtrl_StudyPanel : CUICtrl_UIPanel
 
         byte[] byt = cutImage.EncodeToPNG();
         CGLCtrl_GameLogic.Instance.PhotoName = "OLY" + string.Format("{0:yyyyMMddHHmmss}", DateTime.Now) + ".png";
+        Directory.CreateDirectory(Application.persistentDataPath + "/sharepic");
         File.WriteAllBytes(Application.persistentDataPath + "/sharepic/" + CGLCtrl_GameLogic.Instance.PhotoName, byt);//保存图片  
 
         //将图片赋值给ui

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class CUICtrl_QRScanPanel : CUICtrl_UIPanel
+{
+}

@@ -214,8 +214,8 @@ public static class CLevels
         Txt(pcTop, "Title", "我的AR");
         Txt(pcTop, "Number", "0");
         Button pcDelete = Btn(pcTop, "Delete", null);
+        pcDelete.GetComponent<Image>().sprite.name = "删除";
         Txt(pcDelete.transform, "Done", "完成", false);
-        Txt(pcDelete.transform, "Text", "删除");
         Transform pcTip = Go(pcChannel, "TipPanel", false).transform;
         Transform pcTipImage = Img(pcTip, "Image").transform;
         Txt(pcTipImage, "Text", "");
@@ -364,7 +364,10 @@ public static class CLevels
         Txt(pcStudy, "LoadingText", "模型加载中...");
         Txt(Img(pcStudy, "IdentifyBox").transform, "Text", "请将摄像头对准识别图");
         Add<Slider>(Go(Go(pcStudy, "Slider").transform, "Slider"));
-        Add<RawImage>(Go(pcStudy, "Photo", false));
+        //the photo taken: the scene wires a tap on it to close it
+        GameObject pcPhoto = Go(pcStudy, "Photo", false);
+        Add<RawImage>(pcPhoto);
+        Add<Button>(pcPhoto).onClick.AddListener(() => pcPhoto.SetActive(false));
         Dialog(pcRoot.transform, "OutlinePanel", "您的账号已离线，是否重新登录？", "重新登录", "退出");
         Transform pcProtect = Img(pcRoot.transform, "ProtectPanel", false).transform;
         Add<CUICtrl_AntiPanel>(pcProtect.gameObject);

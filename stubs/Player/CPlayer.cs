@@ -15,7 +15,8 @@ using UnityEngine.UI;
 public static class CPlayer
 {
     const float FrameTime = 1f / 30;
-    static bool s_bRealTime;
+    //frames keep to real time (30 a second); tests may turn it off to step as fast as they can
+    public static bool RealTime = true;
     static Stopwatch s_pcClock = Stopwatch.StartNew();
     static double s_dNextFrame;
 
@@ -36,7 +37,7 @@ public static class CPlayer
     //one frame; in real time it waits for the frame's turn
     static void Frame()
     {
-        if (s_bRealTime)
+        if (RealTime)
         {
             double dNow = s_pcClock.Elapsed.TotalSeconds;
             if (s_dNextFrame > dNow) Thread.Sleep(TimeSpan.FromSeconds(s_dNextFrame - dNow));
@@ -175,14 +176,17 @@ public static class CPlayer
         Button pcButton = pcGO.GetComponent<Button>();
         Image pcImage = pcGO.GetComponent<Image>();
         RawImage pcRaw = pcGO.GetComponent<RawImage>();
+        Slider pcSlider = pcGO.GetComponent<Slider>();
         if (null != pcGO.transform.Find("Model_0") || null != pcGO.transform.Find("Model_1")) return " [3D model]";
+        if (null != pcSlider) return " [slider " + pcSlider.value.ToString(CultureInfo.InvariantCulture) + "]";
         if (null == pcText && null == pcField && null == pcButton && null == pcImage && null == pcRaw) return null;
         string pszInfo = "";
+        if (null != pcRaw) pszInfo += " [raw image]";
         if (null != pcButton) pszInfo += " [button" + (pcButton.interactable && pcButton.enabled ? "" : " (disabled)") + "]";
         if (null != pcField) pszInfo += " [input" + (pcField.interactable ? "" : " (disabled)") + "] " + Quote(pcField.text);
         else if (null != pcText) pszInfo += " " + Quote(pcText.text);
-        else if (null == pcButton) pszInfo += null != pcRaw ? " [raw image]" : " [image]";
-        if (null != pcImage && null != pcImage.sprite && !string.IsNullOrEmpty(pcImage.sprite.name)) pszInfo += " <" + pcImage.sprite.name + ">";
+        else if (null == pcButton && null == pcRaw) pszInfo += " [image]";
+        if (null != pcImage && pcImage.enabled && null != pcImage.sprite && !string.IsNullOrEmpty(pcImage.sprite.name)) pszInfo += " <" + pcImage.sprite.name + ">";
         return pszInfo;
     }
 
@@ -300,7 +304,6 @@ public static class CPlayer
         pcReader.IsBackground = true;
 
         Boot();
-        s_bRealTime = true;
         s_dNextFrame = s_pcClock.Elapsed.TotalSeconds;
         pcReader.Start();
         int n32TailFrames = 30;

@@ -617,6 +617,11 @@ namespace UnityEngine
         }
         public static void Reset()
         {
+            // as a quitting app: OnDisable and OnDestroy first, so that listeners come off
+            foreach (GameObject g in Engine.s_Objects.Where(g => g.m_InScene && g.m_Transform.m_Parent == null).ToArray())
+            {
+                try { Engine.DestroyNow(g); } catch (Exception e) { Debug.LogException(e); }
+            }
             foreach (GameObject g in Engine.s_Objects.ToArray())
             {
                 g.m_Destroyed = true;

@@ -685,7 +685,7 @@ public class CGLCtrl_GameLogic
         string filePath = Application.persistentDataPath + "/ChannelList.json";
         if (!File.Exists(filePath))
         {
-            File.Create(filePath);
+            File.Create(filePath).Close();
             return;
         }
 
@@ -756,7 +756,7 @@ public class CGLCtrl_GameLogic
         string filePath = Application.persistentDataPath + "/ChannelTypeList.json";
         if (!File.Exists(filePath))
         {
-            File.Create(filePath);
+            File.Create(filePath).Close();
             return;
         }
 
@@ -1224,6 +1224,7 @@ public class CGLCtrl_GameLogic
             LoadLocalClientInfo();
             Debug.Log(www.error);
             SaveErrorInfo("DownClientInfo :" + www.error);
+            CGameEvent.Broadcast(EGameEvent.eGameEvent_NotifyVersion);
         }
         else
         {
@@ -1241,7 +1242,7 @@ public class CGLCtrl_GameLogic
         string filePath = Application.persistentDataPath + "/ClientInfo.json";
         if (!File.Exists(filePath))
         {
-            File.Create(filePath);
+            File.Create(filePath).Close();
             return;
         }
 
@@ -1510,7 +1511,7 @@ public class CGLCtrl_GameLogic
         string filePath = Application.persistentDataPath + "/UserChannelInfo.json";
         if (!File.Exists(filePath))
         {
-            File.Create(filePath);
+            File.Create(filePath).Close();
             return;
         }
 
@@ -1897,7 +1898,7 @@ public class CGLCtrl_GameLogic
         dirPath += "/ver.json";
         if (!File.Exists(dirPath))
         {
-            File.Create(dirPath);
+            File.Create(dirPath).Close();
         }
 
         FileStream pcFS = File.Open(dirPath, FileMode.OpenOrCreate);

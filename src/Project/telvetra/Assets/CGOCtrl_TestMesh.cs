@@ -24,7 +24,7 @@ public class CGOCtrl_TestMesh : MonoBehaviour
 
         mesh.vertices = vertices;
 
-        for (int n = 0; n < 3; n++)
+        for (int n = 0; n < per_count; n++)
         {
             for (int i = 0; i < 3; i++)
             {

@@ -959,7 +959,7 @@ public class CGLCtrl_GameLogic
         }
 
         string filePath = dirPath + "/ver.json";
-        FileStream stream = File.Open(filePath, FileMode.OpenOrCreate);
+        FileStream stream = File.Open(filePath, FileMode.Create);
         StreamWriter writer = new StreamWriter(stream);
         writer.WriteLine(str);
         writer.Close();
@@ -1528,10 +1528,6 @@ public class CGLCtrl_GameLogic
 
     void SaveLocalUserChannelInfo()
     {
-        if (SelfUserChannelInfoDic.Count <= 0)
-        {
-            return;
-        }
         string filePath = Application.persistentDataPath + "/UserChannelInfo.json";
         List<CUserChannelInfo> temp = new List<CUserChannelInfo>();
         foreach (KeyValuePair<uint, CUserChannelInfo> pair in SelfUserChannelInfoDic)
@@ -1785,6 +1781,7 @@ public class CGLCtrl_GameLogic
                 OnUIAsk_CleanChannel(id);
             }
             CGameEvent.Broadcast<uint>(EGameEvent.eGameEvent_DelChannelRet, id);
+            SaveLocalUserChannelInfo();
         }
     }
 
@@ -1901,7 +1898,7 @@ public class CGLCtrl_GameLogic
             File.Create(dirPath).Close();
         }
 
-        FileStream pcFS = File.Open(dirPath, FileMode.OpenOrCreate);
+        FileStream pcFS = File.Open(dirPath, FileMode.Create);
         StreamWriter pcStreamWriter = new StreamWriter(pcFS);
         string json = JsonMapper.ToJson(pcInfo);
         pcStreamWriter.WriteLine(json);

@@ -198,6 +198,7 @@ public static class CPlayer
     //---- the touch screen
     static string Click(string pszPath)
     {
+        Frame();  //a finger lands a frame after the screen it taps was shown
         string pszWhy;
         Button pcButton = Target<Button>(pszPath, out pszWhy);
         if (null == pcButton) return "cannot click: " + pszWhy;

@@ -315,6 +315,7 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
     {
         pcCurChannel = pcChannel;
         m_bCurType = type;
+        m_pcUpdataTip.gameObject.SetActive(true);
         if(m_bCurType == 1)
         {
             m_pcUpdataTip.GetChild(1).FindChild("Yes").GetComponentInChildren<Text>().text = "立即下载";
@@ -325,7 +326,6 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
             m_pcUpdataTip.GetChild(1).FindChild("Yes").GetComponentInChildren<Text>().text = "立即更新";
             m_pcUpdataTip.GetChild(1).FindChild("No").GetComponentInChildren<Text>().text = "直接进入";
         }
-        m_pcUpdataTip.gameObject.SetActive(true);
     }
 
     private void CloseUpdataTip()

@@ -78,8 +78,7 @@ namespace FenraRa.Tests
                     if (!bServer) File.WriteAllText(Path.Combine(pcEnv.DataPath, "ClientInfo.json"), pszLocal);
                     CGLCtrl_GameLogic pcLogic = pcEnv.StartGameLogic();
                     pcLogic.OnUIAsk_DownClientInfo();
-                    if (bServer) pcVersion.Next();
-                    else CTestEnv.RunUntil(() => pcLogic.CurClientInfo.AboutUs != null, 5);
+                    pcVersion.Next();
                     pcInfos[bServer ? 0 : 1] = pcLogic.CurClientInfo;
                     pszLocal = pcEnv.ReadData("ClientInfo.json");
                 }

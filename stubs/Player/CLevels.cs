@@ -216,11 +216,7 @@ public static class CLevels
         Button pcDelete = Btn(pcTop, "Delete", null);
         pcDelete.GetComponent<Image>().sprite.name = "删除";
         Txt(pcDelete.transform, "Done", "完成", false);
-        Transform pcTip = Go(pcChannel, "TipPanel", false).transform;
-        Transform pcTipImage = Img(pcTip, "Image").transform;
-        Txt(pcTipImage, "Text", "");
-        Btn(pcTipImage, "Yes", "删除");
-        Btn(pcTipImage, "No", "取消");
+        Dialog(pcChannel, "TipPanel", "", "删除", "取消");
 
         //the store
         Transform pcAR = Go(pcR, "ARPanel", false).transform;
@@ -239,11 +235,7 @@ public static class CLevels
         Chain(Go(pcAR, "ChannelList").transform, "ScrollView", "Viewport", "Content");
         Btn(pcAR, "Sound", null);
         Btn(pcAR, "Help", "帮助");
-        Transform pcARTip = Go(pcAR, "TipPanel", false).transform;
-        Transform pcARTipImage = Img(pcARTip, "Image").transform;
-        Txt(pcARTipImage, "Text", "是否立即下载资源");
-        Btn(pcARTipImage, "Yes", "下载");
-        Btn(pcARTipImage, "No", "取消");
+        Dialog(pcAR, "TipPanel", "是否立即下载资源", "下载", "取消");
 
         //me
         Transform pcMine = Go(pcR, "MinePanel", false).transform;

@@ -281,15 +281,18 @@ namespace FenraRa.Tests
             }
         }
 
-        [Fact]
-        public void Protect_ShowsOnceTheMinutesArePlayedAndLoopsAfter1point7Seconds()
+        //the protect time is Conf.xml's, whether or not there is a UserConf.xml
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Protect_ShowsOnceTheMinutesArePlayedAndLoopsAfter1point7Seconds(bool bUserConf)
         {
             using (CTestEnv pcEnv = new CTestEnv())
             {
                 string pszToday = string.Empty + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day;
                 File.WriteAllText(Path.Combine(pcEnv.DataPath, "Conf.xml"), "<?xml version=\"1.0\"?><Conf><ProtectTime>1</ProtectTime><LastData>"
                     + pszToday + "</LastData><ProtectTimer>0</ProtectTimer><HighPWD></HighPWD></Conf>");
-                File.WriteAllText(Path.Combine(pcEnv.DataPath, "UserConf.xml"), "<?xml version=\"1.0\"?><Conf></Conf>");
+                if (bUserConf) File.WriteAllText(Path.Combine(pcEnv.DataPath, "UserConf.xml"), "<?xml version=\"1.0\"?><Conf></Conf>");
                 EnterAR(pcEnv);
                 GameObject pcProtect = Ui("ProtectPanel");
                 Assert.False(pcProtect.activeSelf);

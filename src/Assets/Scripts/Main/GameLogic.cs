@@ -1356,8 +1356,6 @@ public class CGLCtrl_GameLogic
         string filePath = Application.persistentDataPath + "/UserConf.xml";
         if (!File.Exists(filePath))
         {
-            m_n32ProtectTime = 0;
-            m_n32LastProtectTimer = 0;
         }
         else
         {

@@ -302,6 +302,7 @@ namespace FenraRa.Tests
                 string pszDir = Path.Combine(pcEnv.DataPath, "1");
                 Directory.CreateDirectory(pszDir);
                 File.WriteAllText(Path.Combine(pszDir, "old.assetbundle"), "stray");
+                File.WriteAllText(Path.Combine(pszDir, "channel1.png"), "the channel's picture");
                 CGLCtrl_GameLogic pcLogic = pcEnv.StartGameLogic();
                 pcLogic.OnUIAsk_UpdateChannelList();
                 pcList.Next();
@@ -339,6 +340,7 @@ namespace FenraRa.Tests
                 List<CTargetInfo> pcTargets = JsonMapper.ToObject<List<CTargetInfo>>(pcEnv.ReadData("1/targetInfo.json"));
                 Assert.Equal(new uint[] { 101, 102, 103, 104 }, pcTargets.Select(t => t.Id));
                 Assert.False(File.Exists(Path.Combine(pszDir, "old.assetbundle")));
+                Assert.True(File.Exists(Path.Combine(pszDir, "channel1.png")));
                 Assert.True(File.Exists(Path.Combine(pszDir, "lion2.png")));
 
                 pcLogic.EnterByLocalTargetInfo(1);

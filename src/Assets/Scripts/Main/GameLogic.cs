@@ -2062,6 +2062,7 @@ public class CGLCtrl_GameLogic
         List<string> pcValidNameList = new List<string>();
         pcValidNameList.Add("ver.json");
         pcValidNameList.Add("targetInfo.json");
+        pcValidNameList.Add(ChannelDic[ChannelId].PicName);
         foreach (CTargetInfo targetinfo in pcTargetInfoList)
         {
             pcValidNameList.Add(targetinfo.AssetBundleName);

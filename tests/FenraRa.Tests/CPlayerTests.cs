@@ -661,6 +661,40 @@ public class CPlayerTests
         }
     }
 
+    //a guest's next start with no network: My AR and the store from the saved lists, the downloaded channel entered
+    [Fact]
+    public void Guest_Offline_SavedListsShownAndDownloadedChannelEntered()
+    {
+        using (CTestEnv env = new CTestEnv())
+        {
+            Boot();
+            Click(Login + "Guest");
+            InMain();
+            OpenStore();
+            Add("ABC Cards", true);
+            Click(Tab + "MyAR");
+            Sure(() => State("ABC Cards") == "ready");
+
+            Start();
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Sure(() => Level("Login"));
+            Click(Login + "Guest");
+            Sure(() => Level("Main") && !On("MSUIRoot/LoadPanel"));
+            Assert.Equal("1", Txt(MyAR + "Top/Number"));
+            Assert.Equal("ready", State("ABC Cards"));
+            OpenStore();
+            Assert.Equal("已添加", Txt(ItemPath(StoreItems, "MingZi", "ABC Cards") + "/Button/Text"));
+            Do("wait 1");
+            Click(StoreTypes + "/TypeBtn(Clone)#2");
+            Assert.Equal(new[] { "ABC Cards" }, Names(StoreItems, "MingZi"));
+            Click(Tab + "MyAR");
+            Click(MyItems + "/ChannelItem(Clone)");
+            Sure(() => Level("AR"));
+            Do("see " + Path.Combine(env.DataPath, "3", "letter_a.png"));
+            Sure(() => Do("show").Contains("ImageTarget(Clone)/Letter A [3D model]"));
+        }
+    }
+
     //---- 9. a forgotten session
     [Fact]
     public void ForgottenSession_OutlinePanel_YesGoesToLogin()

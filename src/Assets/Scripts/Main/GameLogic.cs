@@ -2312,6 +2312,11 @@ public class CGLCtrl_GameLogic
     public void OnUIAsk_LoginByVector()
     {
         LoadLocalUserChannelInfo();
+        if (Application.internetReachability == NetworkReachability.NotReachable)
+        {
+            LoadLocalChannelList();
+            LoadLocalChannelTypeList();
+        }
         CurGameState = EGameState.eGameState_Main;
     }
 

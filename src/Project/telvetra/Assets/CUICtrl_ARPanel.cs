@@ -87,8 +87,8 @@ public class CUICtrl_ARPanel : CUICtrl_UIPanel
         {
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
-                InitType();
                 InitChannel();
+                InitType();
             }
             else
             {

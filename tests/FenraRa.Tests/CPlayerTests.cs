@@ -679,7 +679,7 @@ public class CPlayerTests
             Application.internetReachability = NetworkReachability.NotReachable;
             Sure(() => Level("Login"));
             Click(Login + "Guest");
-            Sure(() => Level("Main") && !On("MSUIRoot/LoadPanel"));
+            InMain();
             Assert.Equal("1", Txt(MyAR + "Top/Number"));
             Assert.Equal("ready", State("ABC Cards"));
             OpenStore();

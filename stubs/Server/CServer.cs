@@ -65,6 +65,7 @@ namespace FenraRaServer
         readonly Dictionary<string, int> m_pcSessions = new Dictionary<string, int>();
         readonly List<CUserChannelRec> m_pcUserChannels = new List<CUserChannelRec>();
         readonly List<CMessageRec> m_pcMessages = new List<CMessageRec>();
+        readonly Dictionary<string, string> m_pcSmsCodes = new Dictionary<string, string>(); // mobile -> code of its last SMS, until used
         int m_n32NextUserId = 2, m_n32NextSmsId = 0;
         uint m_un32NextUserChannelId = 1, m_un32NextMessageId = 1;
         HttpListener m_pcListener;
@@ -212,7 +213,9 @@ namespace FenraRaServer
                 case "tuser/resetPWDApi.do":
                 {
                     CUserRec u = m_pcUsers.Find(x => x.Phone != "" && x.Phone == Str(j, "t_phone"));
-                    if (u == null) return Text("1");
+                    string code;
+                    if (u == null || !m_pcSmsCodes.TryGetValue(u.Phone, out code) || code == "" || code != Str(j, "t_code")) return Text("1");
+                    m_pcSmsCodes.Remove(u.Phone);
                     u.Pwd = Str(j, "t_pwd1");
                     return Text("0");
                 }
@@ -301,6 +304,7 @@ namespace FenraRaServer
             if (!Regex.IsMatch(mobile, "^[0-9]{11}$"))
                 return Json(new { result = 1016, errmsg = "手机号格式错误", ext = "" });
             LastSms = msg;
+            m_pcSmsCodes[mobile] = Regex.Match(msg, "[0-9]+").Value;
             Console.WriteLine("SMS to " + mobile + ": " + msg);
             return Json(new { result = 0, errmsg = "OK", ext = "", sid = (++m_n32NextSmsId).ToString(), fee = 1 });
         }

@@ -133,6 +133,8 @@ namespace FenraRa.Tests
                     pcPanel.SetActive(true);
                     CGameEvent.Broadcast(EGameEvent.eGameEvent_StartLoad, 0);
                     Assert.Equal(2, n32AllComplete);
+                    CEngineHost.Run(0.6f);
+                    Assert.False(pcPanel.activeSelf);
                 }
                 finally
                 {

@@ -175,9 +175,20 @@ namespace FenraRa.Tests
                 pcLogic.OnUIAsk_VerifyPhone("13911112222");
                 Assert.Equal(new object[] { 0 }, pcVerify.Next());
 
-                pcLogic.OnUIAsk_ResetPWD("13800000000", "654321");
+                // the server resets only with the code of the last SMS to that phone, once
+                pcLogic.OnUIAsk_ResetPWD("13800000000", "654321", "123456");
+                Assert.Equal(new object[] { 1 }, pcReset.Next());
+                WWW pcSms = new WWW(Environment.GetEnvironmentVariable("FENRARA_SMS_URL"), System.Text.Encoding.UTF8.GetBytes(CFunction.GetMsgData("13800000000", 123456)),
+                    new Dictionary<string, string> { { "Content-Type", "application/json" } });
+                Assert.True(CTestEnv.RunUntil(() => pcSms.isDone));
+                pcLogic.OnUIAsk_ResetPWD("13800000000", "654321", "654321");
+                Assert.Equal(new object[] { 1 }, pcReset.Next());
+                LogIn(pcLogic, "13800000000", "123456", 1);
+                pcLogic.OnUIAsk_ResetPWD("13800000000", "654321", "123456");
                 Assert.Equal(new object[] { 0 }, pcReset.Next());
                 LogIn(pcLogic, "13800000000", "654321", 1);
+                pcLogic.OnUIAsk_ResetPWD("13800000000", "000000", "123456");
+                Assert.Equal(new object[] { 1 }, pcReset.Next());
             }
         }
 

@@ -336,6 +336,9 @@ public class CPlayerTests
             FindError("重置密码成功！");
             Assert.False(On(Find + "Tel"));
             Assert.True(On(Login + "Phone"));
+            Click(Login + "Forget");
+            Assert.True(Obj(Find + "Tel").GetComponent<InputField>().interactable);
+            Click(Find + "BackBtn");
 
             Type(Login + "Phone", "13800000000");
             Type(Login + "Password", "654321");
@@ -414,6 +417,8 @@ public class CPlayerTests
             Assert.False(On(Mine + "Name"));
             Assert.Equal("3", Txt(MyAR + "Top/Number"));
             Assert.Equal(new[] { "NeedUpdata", "ready", "Download" }, new[] { "Animal Park", "Ocean World", "ABC Cards" }.Select(State));
+            CGLCtrl_GameLogic.Instance.OnUIAsk_ChannelManager_ChannelPanel(); // no manager panel: My AR stays
+            Assert.True(On(MyAR + "Top"));
 
             Click(MyAR + "Top/Delete");
             Assert.True(On(MyAR + "Top/Delete/Done"));

@@ -207,6 +207,10 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
 
     void OnShow_ManagerPanel()
     {
+        if (null == m_pcManagerPanel)
+        {
+            return;
+        }
         if (m_pcLastPanel != null)
         {
             m_pcLastPanel.gameObject.SetActive(false);

@@ -20,6 +20,7 @@ public class CUICtrl_TypeBtnItem : CUICtrl_UIPanel
             m_pcChannelType.Id = 0;
             m_pcChannelType.Name = "全部";
         }
+        transform.GetComponent<Button>().onClick.RemoveListener(OnClickBtn);
         transform.GetComponent<Button>().onClick.AddListener(OnClickBtn);
     }
 

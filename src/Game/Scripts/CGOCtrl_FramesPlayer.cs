@@ -169,7 +169,8 @@ public class CGOCtrl_FramesPlayer : MonoBehaviour
 			}
 			else
 			{
-				m_n32CurFrameIdx = m_n32BeginFrameIdx;	 
+				//back to one before the begin frame, so that the next step shows the begin frame
+				m_n32CurFrameIdx = m_n32EndFrameIdx < m_n32BeginFrameIdx ? m_n32BeginFrameIdx + 1 : m_n32BeginFrameIdx - 1;
 				m_bIfComplete = false;
 			}
 		}

@@ -1593,10 +1593,10 @@ public class CGLCtrl_GameLogic
         }
     }
 
-    IEnumerator ResetPWD(string phone, string newPWD)
+    IEnumerator ResetPWD(string phone, string newPWD, string code)
     {
         CUser user = new CUser(0, phone, newPWD);
-        string input = user.ToJsonData();
+        string input = user.ToJsonData().TrimEnd('}') + ",\"t_code\":" + JsonMapper.ToJson(code) + "}";
 
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");
@@ -2331,9 +2331,9 @@ public class CGLCtrl_GameLogic
         StartCoroutine(AskRegister(user));
     }
 
-    public void OnUIAsk_ResetPWD(string phone,string newPWD)
+    public void OnUIAsk_ResetPWD(string phone,string newPWD,string code)
     {
-        StartCoroutine(ResetPWD(phone,newPWD));
+        StartCoroutine(ResetPWD(phone,newPWD,code));
     }
 
     public void OnUIAsk_VerifyPhone(string phone)

@@ -53,6 +53,11 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
             m_pcPasswordInput.text = string.Empty;
         }
 
+        if(null != m_pcTelNumInput)
+        {
+            m_pcTelNumInput.interactable = true;
+        }
+
         m_bClosePanel = false;
         CGameEvent.AddListener<String>(EGameEvent.eGameEvent_ShowErrorPanel, ShowErrorPanel);
 
@@ -188,12 +193,12 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
             ShowErrorPanel("验证码错误！");
             return;
         }
-        CGLCtrl_GameLogic.Instance.OnUIAsk_ResetPWD(phone,  m_pcPasswordInput.text);
+        CGLCtrl_GameLogic.Instance.OnUIAsk_ResetPWD(phone,  m_pcPasswordInput.text, code);
     }
 
     void AskResetPWD()
     {
-        CGLCtrl_GameLogic.Instance.OnUIAsk_ResetPWD(phone, m_pcPasswordInput.text);
+        CGLCtrl_GameLogic.Instance.OnUIAsk_ResetPWD(phone, m_pcPasswordInput.text, m_pcCodeInput.text);
     }
 
     String StringToHanZI(String str)

@@ -21,6 +21,9 @@ public class CUICtrl_AntiPanel : CUICtrl_UIPanel
     void OnEnable()
     {
         m_bo_IsJustEnable = true;
+        m_lo_Timer = 0;
+        m_pcEnterAnimation.SetActive(true);
+        m_pcLopAnimation.SetActive(false);
     }
 	
 	void Update ()

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class LunBo : MonoBehaviour {
 
 
-    public float ShowTime = 1f; //图片展示时间
+    public float ShowTime = 4f; //图片展示时间
     public List<Texture> TextureList;
 
     private RawImage m_pcRawImage;
@@ -26,9 +26,12 @@ public class LunBo : MonoBehaviour {
 
     void Update() {
 
+        if (null == TextureList || TextureList.Count < 1)
+            return;
+
         m_fTimer += Time.deltaTime;
 
-        if (m_fTimer >= 4)
+        if (m_fTimer >= ShowTime)
         {
             NextPage();
         }

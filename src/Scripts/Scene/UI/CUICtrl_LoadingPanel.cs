@@ -71,7 +71,7 @@ public class CUICtrl_LoadingPanel : MonoBehaviour
 	void StartLoad (int totalNum)
     {
 		if (totalNum <= 0) {
-			CGameEvent.Broadcast (EGameEvent.eGameEvent_LoadAllCompplete);
+			StopLoad ();
 		}
 			m_n32TotalNum = totalNum;
 		}

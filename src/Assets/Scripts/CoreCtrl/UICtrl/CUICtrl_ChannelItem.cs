@@ -95,6 +95,7 @@ public class CUICtrl_ChannelItem : MonoBehaviour
                 if (Application.internetReachability == NetworkReachability.NotReachable)
                 {
                     CGLCtrl_GameLogic.Instance.OnUIAsk_EnterChannel(m_pcChannelInfo);
+                    return;
                 }
                 else if (Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork)
                 {

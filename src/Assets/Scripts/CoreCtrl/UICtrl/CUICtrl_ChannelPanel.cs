@@ -179,6 +179,7 @@ public class CUICtrl_ChannelPanel : CUICtrl_UIPanel {
         }
         else
         {
+            m_pcNumberText.text = aChannel.Count.ToString();
             CGameEvent.Broadcast(EGameEvent.eGameEvent_StartLoad, 0);
         }
     }

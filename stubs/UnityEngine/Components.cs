@@ -109,18 +109,31 @@ namespace UnityEngine
         List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
 
         static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
+        // as the engine: a per-vertex array must be empty or as long as the vertices, else it is refused and the old one kept
+        T[] PerVertex<T>(T[] a, T[] old, string name)
+        {
+            if (a == null || a.Length == 0 || a.Length == m_Vertices.Length) return Copy(a);
+            Debug.LogError("Mesh." + name + " is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
+            return old;
+        }
+        bool Indices(int[] a)
+        {
+            if (a == null || a.All(i => i >= 0 && i < m_Vertices.Length)) return true;
+            Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices.");
+            return false;
+        }
         public Vector3[] vertices { get { return Copy(m_Vertices); } set { m_Vertices = Copy(value); } }
-        public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = Copy(value); } }
-        public Vector4[] tangents { get { return Copy(m_Tangents); } set { m_Tangents = Copy(value); } }
-        public Vector2[] uv { get { return Copy(m_Uv); } set { m_Uv = Copy(value); } }
-        public Vector2[] uv2 { get { return Copy(m_Uv2); } set { m_Uv2 = Copy(value); } }
-        public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = Copy(value); } }
+        public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = PerVertex(value, m_Normals, "normals"); } }
+        public Vector4[] tangents { get { return Copy(m_Tangents); } set { m_Tangents = PerVertex(value, m_Tangents, "tangents"); } }
+        public Vector2[] uv { get { return Copy(m_Uv); } set { m_Uv = PerVertex(value, m_Uv, "uv"); } }
+        public Vector2[] uv2 { get { return Copy(m_Uv2); } set { m_Uv2 = PerVertex(value, m_Uv2, "uv2"); } }
+        public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = PerVertex(value, m_Colors, "colors"); } }
         public Color32[] colors32
         {
             get { return m_Colors.Select(c => (Color32)c).ToArray(); }
-            set { m_Colors = value == null ? new Color[0] : value.Select(c => (Color)c).ToArray(); }
+            set { m_Colors = PerVertex(value == null ? null : value.Select(c => (Color)c).ToArray(), m_Colors, "colors32"); }
         }
-        public BoneWeight[] boneWeights { get { return Copy(m_BoneWeights); } set { m_BoneWeights = Copy(value); } }
+        public BoneWeight[] boneWeights { get { return Copy(m_BoneWeights); } set { m_BoneWeights = PerVertex(value, m_BoneWeights, "boneWeights"); } }
         public Matrix4x4[] bindposes { get { return Copy(m_Bindposes); } set { m_Bindposes = Copy(value); } }
         public Bounds bounds { get; set; }
         public int vertexCount { get { return m_Vertices.Length; } }
@@ -136,11 +149,12 @@ namespace UnityEngine
         public int[] triangles
         {
             get { return m_SubMeshes.SelectMany(s => s).ToArray(); }
-            set { m_SubMeshes = new List<int[]> { Copy(value) }; }
+            set { if (Indices(value)) m_SubMeshes = new List<int[]> { Copy(value) }; }
         }
         public int[] GetTriangles(int submesh) { return Copy(m_SubMeshes[submesh]); }
         public void SetTriangles(int[] triangles, int submesh)
         {
+            if (!Indices(triangles)) return;
             if (submesh >= m_SubMeshes.Count) subMeshCount = submesh + 1;
             m_SubMeshes[submesh] = Copy(triangles);
         }

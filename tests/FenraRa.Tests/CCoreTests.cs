@@ -92,6 +92,20 @@ namespace FenraRa.Tests
             Assert.Equal(Vector3.zero, CTools.GetVector3FromXMLNode(pcRoot, "v2"));
             Assert.Equal(Vector3.zero, CTools.GetVector3FromXMLNode(pcRoot, "vx"));
             Assert.Equal(Vector3.zero, CTools.GetVector3FromXMLNode(pcRoot, "none"));
+
+            // on a phone whose language writes 1,5 the files' 1.5 reads the same
+            System.Globalization.CultureInfo pcCulture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5f, CTools.GetFloatFromXMLNode(pcRoot, "f"));
+                Assert.Equal(1.5, CTools.GetDoubleFromXMLNode(pcRoot, "f"));
+                Assert.Equal(new Vector3(1, 2.5f, -3), CTools.GetVector3FromXMLNode(pcRoot, "v"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = pcCulture;
+            }
         }
 
         [Fact]

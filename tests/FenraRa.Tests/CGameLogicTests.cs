@@ -92,7 +92,7 @@ namespace FenraRa.Tests
             CClientInfo[] pcInfos = ClientInfoOnlineThenOffline();
             Assert.Equal("beta1.0", pcInfos[0].VersionInfo);
             Assert.Equal("beta1.0", pcInfos[1].VersionInfo);
-            Assert.Equal("FenraRa AR learning cards (stand-in server).", pcInfos[1].AboutUs);
+            Assert.Equal("FenraRa \"AR\" learning cards\n(stand-in server).", pcInfos[1].AboutUs);
         }
 
         [Fact]
@@ -136,7 +136,7 @@ namespace FenraRa.Tests
             using (CHeard pcLogin = CHeard.Of<int, int>(EGameEvent.eGameEvent_LoginRet))
             {
                 CGLCtrl_GameLogic pcLogic = pcEnv.StartGameLogic();
-                pcLogic.OnUIAsk_Register(new CUser(0, "13900000001", "abc123"));
+                pcLogic.OnUIAsk_Register(new CUser(0, "13900000001", "a\"b\\c"));
                 Assert.Equal(new object[] { 2 }, pcRegister.Next());
                 Assert.Equal(new object[] { 2, 0 }, pcLogin.Next());
                 Assert.Equal("13900000001", pcLogic.CurUser.UserPhone);
@@ -395,7 +395,7 @@ namespace FenraRa.Tests
             {
                 CGLCtrl_GameLogic pcLogic = pcEnv.StartGameLogic();
                 LogIn(pcLogic, "13800000000", "123456", 1);
-                pcLogic.OnUIAsk_SubmitMessage(new CMessage { Tital = "Hello", Content = "The lion does not move", Department = "Support" });
+                pcLogic.OnUIAsk_SubmitMessage(new CMessage { Tital = "Hello", Content = "The \"lion\" does not move\\\nat all", Department = "Support" });
                 pcSubmitted.Next();
                 Assert.Equal("Hello", pcLogic.MessageDic.Values.Single().Tital);
                 Assert.Equal(1u, pcLogic.MessageDic.Values.Single().UserId);
@@ -410,7 +410,7 @@ namespace FenraRa.Tests
                 LogIn(pcLogic, "13800000000", "123456", 1);
                 pcLogic.OnUIAsk_ShowLeaveMessagePanel();
                 pcShown.Next();
-                Assert.Equal("The lion does not move", pcLogic.MessageDic.Values.Single().Content);
+                Assert.Equal("The \"lion\" does not move\\\nat all", pcLogic.MessageDic.Values.Single().Content);
             }
         }
 

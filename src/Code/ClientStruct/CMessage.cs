@@ -1,3 +1,5 @@
+using LitJson;
+
 namespace OBVOLIX.FenraRa.GameData
 {
     /// <summary>
@@ -95,48 +97,55 @@ namespace OBVOLIX.FenraRa.GameData
             }
             else
             {
-                pszJsonData += Tital;
+                pszJsonData += Escape(Tital);
             }
             pszJsonData += "\",\"content\":\"";
             if (null == Content)
             {
-                pszJsonData += 0;
+                pszJsonData += string.Empty;
             }
             else
             {
-                pszJsonData += Content;
+                pszJsonData += Escape(Content);
             }
             pszJsonData += "\",\"replyt\":\"";
             if (null == Replyt)
             {
-                pszJsonData += 0;
+                pszJsonData += string.Empty;
             }
             else
             {
-                pszJsonData +=Replyt;
+                pszJsonData += Escape(Replyt);
             }
 
             pszJsonData += "\",\"time\":\"";
             if (null == Time)
             {
-                pszJsonData += 0;
+                pszJsonData += string.Empty;
             }
             else
             {
-                pszJsonData += Time;
+                pszJsonData += Escape(Time);
             }
 
             pszJsonData += "\",\"department\":\"";
             if (null == Department)
             {
-                pszJsonData += 0;
+                pszJsonData += string.Empty;
             }
             else
             {
-                pszJsonData += Department;
+                pszJsonData += Escape(Department);
             }
             pszJsonData += "\"}"; 
             return pszJsonData;
+        }
+
+        //the text as it stands between the quotes of a JSON string
+        static string Escape(string psz)
+        {
+            string pszJson = JsonMapper.ToJson(psz);
+            return pszJson.Substring(1, pszJson.Length - 2);
         }
         #endregion
     }

@@ -4,6 +4,7 @@ using System.Net.NetworkInformation;
 using System.IO;
 using System.Text;
 using System.Xml;
+using System.Globalization;
 using LitJson;
 
 using System.Collections;
@@ -1194,7 +1195,7 @@ public class CGLCtrl_GameLogic
         try
         {
             NetworkInterface[] NetWorkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
-            NetworkInterface currentNI;
+            NetworkInterface currentNI = null;
             foreach (NetworkInterface adapter in NetWorkInterfaces)
             {
                 if ((adapter.Supports(NetworkInterfaceComponent.IPv4)) && (adapter.OperationalStatus == OperationalStatus.Up))
@@ -1205,7 +1206,7 @@ public class CGLCtrl_GameLogic
             }
             NetWorkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
             int Length = NetWorkInterfaces.Length;
-            currentNI = NetWorkInterfaces[Length - 1];
+            currentNI = currentNI ?? NetWorkInterfaces[Length - 1];
             user.MacAddress = currentNI.GetPhysicalAddress().ToString();
         }
         catch (Exception e)
@@ -1253,7 +1254,7 @@ public class CGLCtrl_GameLogic
     void SaveClientInfo()
     {
         string filePath = Application.persistentDataPath + "/ClientInfo.json";
-        string str = "{\"Id\":" + CurClientInfo.Id + ",\"AboutUs\":\"" + CurClientInfo.AboutUs + "\",\"VersionInfo\":\"" + CurClientInfo.VersionInfo + "\"}";
+        string str = "{\"Id\":" + CurClientInfo.Id + ",\"AboutUs\":" + JsonMapper.ToJson(CurClientInfo.AboutUs) + ",\"VersionInfo\":" + JsonMapper.ToJson(CurClientInfo.VersionInfo) + "}";
         File.WriteAllText(filePath, str);
     }
 
@@ -1496,7 +1497,7 @@ public class CGLCtrl_GameLogic
 
         pcWriter.WriteElementString("ProtectTime", m_n32ProtectTime.ToString());
         pcWriter.WriteElementString("LastData", string.Empty + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day);
-        pcWriter.WriteElementString("ProtectTimer", m_n32LastProtectTimer.ToString());
+        pcWriter.WriteElementString("ProtectTimer", m_n32LastProtectTimer.ToString(CultureInfo.InvariantCulture));
         pcWriter.WriteElementString("HighPWD", m_pszHighPWD);
 
         pcWriter.WriteEndElement();
@@ -1928,7 +1929,7 @@ public class CGLCtrl_GameLogic
             pcFS.Write(www.bytes, 0, www.bytesDownloaded);
             pcFS.Close();
 
-            File.Open(filePath, FileMode.OpenOrCreate);
+            File.Open(filePath, FileMode.OpenOrCreate).Close();
             www = null;
             CFunction.InstallAPK(filePath, true);
         }

@@ -20,7 +20,7 @@ namespace OBVOLIX.FenraRa.GameData
 
     public enum EErrorCode
     {
-        eEC_Base_Begin = -EConst.eEConst_ErrorCodeInterval,
+        eEC_Base_Begin = -(int)EConst.eEConst_ErrorCodeInterval,
         eEC_CannotFindProperLandingPoint,
         eEC_GOState_Passive,
         eEC_CanNotSwitchState,

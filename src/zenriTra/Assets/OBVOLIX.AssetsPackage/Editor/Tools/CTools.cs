@@ -3,6 +3,7 @@ using UnityEngine;
 using System;
 
 using System.Xml;
+using System.Globalization;
 using System.Text;
 using System.Net.Sockets;
 
@@ -263,7 +264,7 @@ namespace OBVOLIX.FenraRa.Tools
 			
 			try 
 			{
-				return float.Parse(szValue);
+				return float.Parse(szValue, CultureInfo.InvariantCulture);
 			}
 			catch( Exception e)
 			{
@@ -287,7 +288,7 @@ namespace OBVOLIX.FenraRa.Tools
 			
 			try 
 			{
-				return double.Parse(szValue);
+				return double.Parse(szValue, CultureInfo.InvariantCulture);
 			}
 			catch( Exception e)
 			{
@@ -332,9 +333,9 @@ namespace OBVOLIX.FenraRa.Tools
 				resultArray = szValue.Split(',');
 				if( 3 <= resultArray.Length )
 				{
-					myvec3.x = float.Parse(resultArray[0]);
-					myvec3.y = float.Parse(resultArray[1]);
-					myvec3.z = float.Parse(resultArray[2]);
+					myvec3.x = float.Parse(resultArray[0], CultureInfo.InvariantCulture);
+					myvec3.y = float.Parse(resultArray[1], CultureInfo.InvariantCulture);
+					myvec3.z = float.Parse(resultArray[2], CultureInfo.InvariantCulture);
 				}
 				return myvec3;
 			}
@@ -610,6 +611,14 @@ namespace OBVOLIX.FenraRa.Tools
 				return null;
 
 			Mesh pcMesh = new Mesh();
+			//these are kept until the vertices, which come last, are set
+			BoneWeight[] aBoneWeights = null;
+			Color[] aColors = null;
+			Color32[] aColors32 = null;
+			Vector3[] aNormals = null;
+			Vector4[] aTangents = null;
+			int[] aTriangles = null;
+			Vector2[] aUV = null, aUV1 = null, aUV2 = null;
 			pcMesh.hideFlags = (HideFlags)pcBuffer.GetInt32();
 			uint size = pcBuffer.GetUInt32();
 			pcMesh.name = pcBuffer.GetString(size,System.Text.Encoding.Unicode, System.Text.Encoding.Unicode);
@@ -629,12 +638,11 @@ namespace OBVOLIX.FenraRa.Tools
 			Debug.Log("DeserializeMesh() pcMesh.boneWeights.Length:" + nLength);
 			if( 0 < nLength )
 			{
-				BoneWeight[] aBoneWeights = new BoneWeight[nLength];
+				aBoneWeights = new BoneWeight[nLength];
 				for( int i=0; i<nLength; ++i)
 				{
 					aBoneWeights[i] = DeserializeBoneWeight(pcBuffer);
 				}
-				pcMesh.boneWeights = aBoneWeights;
 			}
 			
 			pcMesh.bounds = DeserializeBounds(pcBuffer);
@@ -642,7 +650,7 @@ namespace OBVOLIX.FenraRa.Tools
 			Debug.Log("DeserializeMesh() pcMesh.colors.Length:" + nLength);
 			if( 0 < nLength )
 			{
-				Color[] aColors = new Color[nLength];
+				aColors = new Color[nLength];
 				for( int i=0; i<nLength; ++i)
 				{
 					aColors[i].r = pcBuffer.GetFloat();
@@ -650,13 +658,12 @@ namespace OBVOLIX.FenraRa.Tools
 					aColors[i].b = pcBuffer.GetFloat();
 					aColors[i].a = pcBuffer.GetFloat();
 				}
-				pcMesh.colors = aColors;
 			}
 			nLength = pcBuffer.GetInt32();
 			Debug.Log("DeserializeMesh() pcMesh.colors32.Length:" + nLength);
 			if( 0 < nLength )
 			{
-				Color32[] aColors32 = new Color32[nLength];
+				aColors32 = new Color32[nLength];
 				for( int i=0; i<nLength; ++i)
 				{
 					aColors32[i].r = pcBuffer.GetByte();
@@ -664,21 +671,19 @@ namespace OBVOLIX.FenraRa.Tools
 					aColors32[i].b = pcBuffer.GetByte();
 					aColors32[i].a = pcBuffer.GetByte();
 				}
-				pcMesh.colors32 = aColors32;
 			}
 
 			nLength = pcBuffer.GetInt32();
 			Debug.Log("DeserializeMesh() pcMesh.normals.Length:" + nLength);
 			if( 0 < nLength )
 			{
-				Vector3[] aNormals = new Vector3[nLength];
+				aNormals = new Vector3[nLength];
 				for( int i=0; i<nLength; ++i)
 				{
 					aNormals[i].x = pcBuffer.GetFloat();
 					aNormals[i].y = pcBuffer.GetFloat();
 					aNormals[i].z = pcBuffer.GetFloat();
 				}
-				pcMesh.normals = aNormals;
 			}
 			pcMesh.subMeshCount = pcBuffer.GetInt32();
 
@@ -686,7 +691,7 @@ namespace OBVOLIX.FenraRa.Tools
 			Debug.Log("DeserializeMesh() pcMesh.tangents.Length:" + nLength);
 			if( 0 < nLength )
 			{
-				Vector4[] aTangents = new Vector4[nLength];
+				aTangents = new Vector4[nLength];
 				for( int i=0; i<nLength; ++i)
 				{
 					aTangents[i].x = pcBuffer.GetFloat();
@@ -694,54 +699,49 @@ namespace OBVOLIX.FenraRa.Tools
 					aTangents[i].z = pcBuffer.GetFloat();
 					aTangents[i].w = pcBuffer.GetFloat();
 				}
-				pcMesh.tangents = aTangents;
 			}
 			nLength = pcBuffer.GetInt32();
 			Debug.Log("DeserializeMesh() pcMesh.triangles.Length:" + nLength);
 			if( 0 < nLength )
 			{
-				int[] aTriangles = new int[nLength];
+				aTriangles = new int[nLength];
 				for( int i=0; i<nLength; ++i)
 				{
 					aTriangles[i] = pcBuffer.GetInt32();
 				}
-				pcMesh.triangles = aTriangles;
 			}
 			nLength = pcBuffer.GetInt32();
 			Debug.Log("DeserializeMesh() pcMesh.uv.Length:" + nLength);
 			if( 0 < nLength )
 			{
-				Vector2[] aUV = new Vector2[nLength];
+				aUV = new Vector2[nLength];
 				for( int i=0; i<nLength; ++i)
 				{
 					aUV[i].x = pcBuffer.GetFloat();
 					aUV[i].y = pcBuffer.GetFloat();
 				}
-				pcMesh.uv = aUV;
 			}
 			nLength = pcBuffer.GetInt32();
 			Debug.Log("DeserializeMesh() pcMesh.uv1.Length:" + nLength);
 			if( 0 < nLength )
 			{
-				Vector2[] aUV1 = new Vector2[nLength];
+				aUV1 = new Vector2[nLength];
 				for( int i=0; i<nLength; ++i)
 				{
 					aUV1[i].x = pcBuffer.GetFloat();
 					aUV1[i].y = pcBuffer.GetFloat();
 				}
-				pcMesh.uv2 = aUV1;
 			}
 			nLength = pcBuffer.GetInt32();
 			Debug.Log("DeserializeMesh() pcMesh.uv2.Length:" + nLength);
 			if( 0 < nLength )
 			{
-				Vector2[] aUV2 = new Vector2[nLength];
+				aUV2 = new Vector2[nLength];
 				for( int i=0; i<nLength; ++i)
 				{
 					aUV2[i].x = pcBuffer.GetFloat();
 					aUV2[i].y = pcBuffer.GetFloat();
 				}
-				pcMesh.uv2 = aUV2;
 			}
 			nLength = pcBuffer.GetInt32();
 			Debug.Log("DeserializeMesh() pcMesh.vertices.Length:" + nLength);
@@ -756,6 +756,15 @@ namespace OBVOLIX.FenraRa.Tools
 				}
 				pcMesh.vertices = aVertices;
 			}			
+			if( null != aBoneWeights ) pcMesh.boneWeights = aBoneWeights;
+			if( null != aColors ) pcMesh.colors = aColors;
+			if( null != aColors32 ) pcMesh.colors32 = aColors32;
+			if( null != aNormals ) pcMesh.normals = aNormals;
+			if( null != aTangents ) pcMesh.tangents = aTangents;
+			if( null != aTriangles ) pcMesh.triangles = aTriangles;
+			if( null != aUV ) pcMesh.uv = aUV;
+			if( null != aUV1 ) pcMesh.uv2 = aUV1;
+			if( null != aUV2 ) pcMesh.uv2 = aUV2;
 			return pcMesh;
 		}
     }//end class

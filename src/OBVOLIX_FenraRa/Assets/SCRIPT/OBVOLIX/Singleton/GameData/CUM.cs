@@ -2,6 +2,7 @@ using System;
 using System.Security.Cryptography;
 using System.Timers;
 using UnityEngine;
+using LitJson;
 
 namespace OBVOLIX.FenraRa.GameData
 {    
@@ -270,7 +271,7 @@ namespace OBVOLIX.FenraRa.GameData
             pszJson += ",\"t_longin\":";
             if (this.m_psUserAccount != null)
             {
-                pszJson += "\"" + this.m_psUserAccount + "\"";
+                pszJson += JsonMapper.ToJson(this.m_psUserAccount);
             }
             else
             {
@@ -279,7 +280,7 @@ namespace OBVOLIX.FenraRa.GameData
             pszJson += ",\"t_pwd1\":";
             if (this.m_psUserPassword != null)
             {
-                 pszJson += "\"" + this.m_psUserPassword + "\"";
+                 pszJson += JsonMapper.ToJson(this.m_psUserPassword);
             }
             else
             {
@@ -288,7 +289,7 @@ namespace OBVOLIX.FenraRa.GameData
             pszJson += ",\"t_phone\":";
             if (this.m_psUserPhone != null)
             {
-                 pszJson += "\"" + this.m_psUserPhone + "\"";
+                 pszJson += JsonMapper.ToJson(this.m_psUserPhone);
             }
             else
             {
@@ -297,7 +298,7 @@ namespace OBVOLIX.FenraRa.GameData
             pszJson += ",\"t_name\":";
             if (this.m_psUserName != null)
             {
-                 pszJson += "\"" + this.m_psUserName + "\"";
+                 pszJson += JsonMapper.ToJson(this.m_psUserName);
             }
             else
             {
@@ -306,7 +307,7 @@ namespace OBVOLIX.FenraRa.GameData
             pszJson += ",\"userID\":";
             if (this.m_psUserID != null)
             {
-                pszJson += "\"" + this.m_psUserID + "\"";
+                pszJson += JsonMapper.ToJson(this.m_psUserID);
             }
             else
             {
@@ -319,7 +320,7 @@ namespace OBVOLIX.FenraRa.GameData
              pszJson += ",\"area\":";
             if (this.m_psArea != null)
             {
-                pszJson += "\"" + this.m_psArea + "\"";
+                pszJson += JsonMapper.ToJson(this.m_psArea);
             }
             else
             {
@@ -328,7 +329,7 @@ namespace OBVOLIX.FenraRa.GameData
             pszJson += ",\"macAddress\":";
             if (this.m_pszMacAddress != null)
             {
-                pszJson += "\"" + this.m_pszMacAddress + "\"";
+                pszJson += JsonMapper.ToJson(this.m_pszMacAddress);
             }
             else
             {

@@ -256,7 +256,7 @@ namespace EasyAR
                 if (Event.current.type == EventType.MouseUp)
                 {
                     m_bIsOnSlider = false;
-                    if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+                    if (Input.touchCount > 0 ? EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) : EventSystem.current.IsPointerOverGameObject())
                     {
                         return;
                     }
@@ -509,7 +509,8 @@ namespace EasyAR
             if (m_pcLastMusic != null) { m_pcLastMusic.gameObject.SetActive(false); }
             if (m_pcLastEffect != null) { m_pcLastEffect.gameObject.SetActive(false); }
 
-            if (m_pcModel != null)
+            //a hidden model gets its Init from ShowObjects below, with its first-play sound
+            if (m_pcModel != null && m_pcTransform.gameObject.activeSelf)
             {
                 PlayMovie("Init");
             }
@@ -935,6 +936,8 @@ namespace EasyAR
             if(pcWWW.error != null)
             {
                 Debug.Log("download local target error,target name is " + TargetInfo.Name);
+                m_bIsFirstFound = true;
+                pcWWW.Dispose();
             }
             else
             {
@@ -977,6 +980,7 @@ namespace EasyAR
                     else
                     {
                         Debug.Log("ARIsEasyBehaviour.LoadChanel() Load target id:" + TargetInfo.Id + " name:" + TargetInfo.Name + " faild!");
+                        m_bIsFirstFound = true;
                     }
                 }
             }

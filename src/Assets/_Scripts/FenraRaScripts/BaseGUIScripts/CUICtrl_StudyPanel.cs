@@ -218,6 +218,10 @@ public class CUICtrl_StudyPanel : CUICtrl_UIPanel
         File.WriteAllBytes(Application.persistentDataPath + "/sharepic/" + CGLCtrl_GameLogic.Instance.PhotoName, byt);//保存图片  
 
         //将图片赋值给ui
+        if (null != transform.FindChild("Photo").GetComponent<RawImage>().texture)
+        {
+            Destroy(transform.FindChild("Photo").GetComponent<RawImage>().texture);
+        }
         transform.FindChild("Photo").GetComponent<RawImage>().texture = cutImage;
         transform.FindChild("Photo").gameObject.SetActive(true);
         transform.localPosition = Vector3.zero;

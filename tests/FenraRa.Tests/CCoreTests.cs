@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using OBVOLIX.FenraRa.Tools;
 using UnityEngine;
@@ -94,8 +95,8 @@ namespace FenraRa.Tests
             Assert.Equal(Vector3.zero, CTools.GetVector3FromXMLNode(pcRoot, "none"));
 
             // on a phone whose language writes 1,5 the files' 1.5 reads the same
-            System.Globalization.CultureInfo pcCulture = System.Globalization.CultureInfo.CurrentCulture;
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            CultureInfo pcCulture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             try
             {
                 Assert.Equal(1.5f, CTools.GetFloatFromXMLNode(pcRoot, "f"));
@@ -104,7 +105,7 @@ namespace FenraRa.Tests
             }
             finally
             {
-                System.Globalization.CultureInfo.CurrentCulture = pcCulture;
+                CultureInfo.CurrentCulture = pcCulture;
             }
         }
 

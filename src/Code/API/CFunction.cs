@@ -22,11 +22,10 @@ namespace OBVOLIX.FenraRa.GameData
 		{
 			//时间就用int
 			int utime = (int)((DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds);
-			int time = utime;
 			string json = "{\"tel\": {\"nationcode\": \"86\",\"mobile\": \"" + phoneNumber + "\"},\"type\": 0,\"msg\": \"【星河科技】本次验证码用于星河科技账号验证手机:";
 			json = json + random + "（仅可使用一次，请勿外泄）\",\"sig\": \"" ;
 			json = json +  StrToHash(string.Format("appkey=YOUR_APP_KEY&random={0}&time={1}&mobile={2}",random,utime,phoneNumber)) + "\",\"time\":";
-			json = json + time + ",\"extend\": \"\",\"ext\": \"\"}";
+			json = json + utime + ",\"extend\": \"\",\"ext\": \"\"}";
 			return json;
 		}
 

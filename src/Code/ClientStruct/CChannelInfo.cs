@@ -90,7 +90,7 @@ namespace OBVOLIX.FenraRa.GameData
 			if(null == m_pcTargetDic)
 				m_pcTargetDic = new Dictionary<uint, CTargetInfo>();
 			if(m_pcTargetDic.ContainsKey(pcTargetInfo.Id))
-				return -65508;
+				return (int)EErrorCode.eEC_TheTargetInfoExist;
 			m_pcTargetDic.Add(pcTargetInfo.Id,pcTargetInfo);
 			return 0;
 		}

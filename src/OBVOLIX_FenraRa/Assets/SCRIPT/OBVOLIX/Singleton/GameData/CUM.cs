@@ -9,7 +9,7 @@ namespace OBVOLIX.FenraRa.GameData
     public class CUser
     {
         //用户ID
-        private int n32Id = 0;
+        private int m_n32Id = 0;
         //登陆账号
         private string m_psUserAccount = null;        
         //密码
@@ -41,7 +41,7 @@ namespace OBVOLIX.FenraRa.GameData
         //本地登录注册
         public CUser(int id, string psPhone, string psPassword)        
         {                 
-            n32Id = id;              
+            m_n32Id = id;              
             m_psUserPassword = psPassword;            
             m_psUserPhone = psPhone;        
         }
@@ -49,19 +49,19 @@ namespace OBVOLIX.FenraRa.GameData
         //第三方登录
         public CUser(int id, string psUserID, int n32Type)
         {
-            n32Id = id;
+            m_n32Id = id;
             m_psUserID = psUserID;
             m_n32Type = n32Type;
         }
 
-        public CUser(string psAccount, string psPassword,string psName,string psPhone, bool eSexual,int n32birthday, string psarea)
+        public CUser(string psAccount, string psPassword,string psName,string psPhone, bool bSex,int n32birthday, string psarea)
         {
-            n32Id = 0;              
+            m_n32Id = 0;              
             m_psUserPassword = psPassword;
             m_psUserAccount = psAccount;   
             m_psUserName = psName;
             m_psUserPhone = psPhone;                   
-            m_bSex = eSexual;                    
+            m_bSex = bSex;                    
             m_n32Birthday = n32birthday; 
             m_psArea = psarea;          
         }
@@ -97,11 +97,11 @@ namespace OBVOLIX.FenraRa.GameData
         {
             set
             {
-                n32Id = value;
+                m_n32Id = value;
             }
             get
             {
-                return n32Id;
+                return m_n32Id;
             }
         }
 
@@ -336,7 +336,7 @@ namespace OBVOLIX.FenraRa.GameData
                 pszJson += "\"" + "\"";
             }
             pszJson += ",\"sex\":";
-            if (this.m_bSex == true)
+            if (this.m_bSex)
             {
                 pszJson += 1;
             }

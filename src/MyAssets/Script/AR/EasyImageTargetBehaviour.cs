@@ -44,7 +44,7 @@ namespace EasyAR
         private RaycastHit hit;                       //点击到的盒子
         private float m_fTimer = 0f;                  //计时器
         private Vector3 m_VecOriScale;                 //最初的缩放大小
-        private Vector3 m_QuaOriRation;                //最初的旋转角度
+        private Vector3 m_VecOriRotation;                //最初的旋转角度
         private Vector2 touchfirst = Vector2.zero;     // 手指移动后的坐标点
         private Vector2 touchsecond = Vector2.zero;    // 手指移动后的坐标点
         private Vector3 m_CubePosition;
@@ -82,7 +82,7 @@ namespace EasyAR
         /// <summary>
         /// 请求WWW
         /// </summary>
-        private WWW pcWWW;
+        private WWW m_pcWWW;
         //Position differences
         private Vector3 _vec3TargetScreenSpace; // Store screen position(X,Y) and the distance (Z)
         private Vector3 _vec3TargetWorldSpace; // Store world position
@@ -379,11 +379,11 @@ namespace EasyAR
                 {
                     if (m_bIsChangeView)
                     {
-                        m_pcTransform.localRotation = Quaternion.Euler(m_QuaOriRation + Vector3.left * 90);
+                        m_pcTransform.localRotation = Quaternion.Euler(m_VecOriRotation + Vector3.left * 90);
                     }
                     else
                     {
-                        m_pcTransform.localRotation = Quaternion.Euler(m_QuaOriRation);
+                        m_pcTransform.localRotation = Quaternion.Euler(m_VecOriRotation);
                     }
                 }
             }
@@ -585,7 +585,7 @@ namespace EasyAR
                 m_bMovieSequence = true;
             }
             //给模型添加碰撞体
-            AddMesh(m_pcModel);
+            AddMeshCollider(m_pcModel);
             if(CGLCtrl_GameLogic.Instance.CurGameState == EGameState.eGameState_Coloring3D)
             {
                 m_pcModel.gameObject.AddComponent<Coloring3DBehaviour>();
@@ -697,7 +697,7 @@ namespace EasyAR
                         m_pcEffectList.Add(m_pcEffect.GetChild(i));
                     }
                     //获取特效的大小
-                    getEffectSize(m_pcEffect.GetChild(i));
+                    RecordEffectSize(m_pcEffect.GetChild(i));
                 }
             }
             if(m_pcTransform.FindChild("Position")!= null)
@@ -710,34 +710,34 @@ namespace EasyAR
             }
             m_pcCube.localPosition = m_CubePosition;
             m_VecOriScale = m_pcTransform.localScale;
-            m_QuaOriRation = new Vector3(270, 0, 180);
+            m_VecOriRotation = new Vector3(270, 0, 180);
         }
         /// <summary>
         /// 给相关节点添加碰撞体
         /// </summary>
         /// <param name="tran"></param>
-        private void AddMesh(Transform tran)
+        private void AddMeshCollider(Transform tran)
         {
             if (tran == null) { return; }
             if (tran.GetComponent<MeshCollider>() == null)
             {
                 tran.gameObject.AddComponent<MeshCollider>();
             }
-            MeshCollider pcMash = tran.GetComponent<MeshCollider>();
-            if (pcMash.sharedMesh == null && tran.GetComponent<SkinnedMeshRenderer>() != null)
+            MeshCollider pcMeshCollider = tran.GetComponent<MeshCollider>();
+            if (pcMeshCollider.sharedMesh == null && tran.GetComponent<SkinnedMeshRenderer>() != null)
             {
-                pcMash.sharedMesh = tran.GetComponent<SkinnedMeshRenderer>().sharedMesh;
+                pcMeshCollider.sharedMesh = tran.GetComponent<SkinnedMeshRenderer>().sharedMesh;
             }
             for (int i = 0; i < tran.childCount; i++)
             {
-                AddMesh(tran.GetChild(i));
+                AddMeshCollider(tran.GetChild(i));
             }
         }
         /// <summary>
         /// 记录粒子区域大小
         /// </summary>
         /// <param name="tran"></param>
-        private void getEffectSize(Transform tran)
+        private void RecordEffectSize(Transform tran)
         {
             if(tran == null) { return; }
             if(tran.GetComponent<ParticleSystem>() != null)
@@ -746,7 +746,7 @@ namespace EasyAR
             }
             for(int i=0; i< tran.childCount; i++)
             {
-                getEffectSize(tran.GetChild(i));
+                RecordEffectSize(tran.GetChild(i));
             }
         }
         /// <summary>
@@ -774,8 +774,8 @@ namespace EasyAR
         /// <summary>
         /// 播放动画
         /// </summary>
-        /// <param name="pcMoveName">动画片段名称</param>
-        private void PlayMovie(string pcMoveName)
+        /// <param name="pszMovieName">动画片段名称</param>
+        private void PlayMovie(string pszMovieName)
         {
             if (m_pcAnimation == null) { return; }
 
@@ -784,10 +784,10 @@ namespace EasyAR
 
             m_fTimer = 0;
             m_pcAnimation.Stop();
-            m_pcAnimation.clip = m_pcAnimation.GetClip(pcMoveName);
+            m_pcAnimation.clip = m_pcAnimation.GetClip(pszMovieName);
             m_pcAnimation.Play();
 
-            if (pcMoveName.Equals("Init"))
+            if (pszMovieName.Equals("Init"))
             {
                 if (m_pcInitMusic != null)
                 {
@@ -830,16 +830,16 @@ namespace EasyAR
             else
             {
                 //激活声音
-                if (m_pcClickDic.ContainsKey(pcMoveName))
+                if (m_pcClickDic.ContainsKey(pszMovieName))
                 {
-                    m_pcClickDic[pcMoveName].gameObject.SetActive(true);
-                    m_pcLastMusic = m_pcClickDic[pcMoveName];
+                    m_pcClickDic[pszMovieName].gameObject.SetActive(true);
+                    m_pcLastMusic = m_pcClickDic[pszMovieName];
                 }
                 //激活五环
                 foreach (Transform tran in m_pcEffectList)
                 {
-                    string name = tran.name.Replace("_Effect", string.Empty);
-                    if (name.Equals(pcMoveName))
+                    string pszEffectName = tran.name.Replace("_Effect", string.Empty);
+                    if (pszEffectName.Equals(pszMovieName))
                     {
                         tran.gameObject.SetActive(true);
                         m_pcLastEffect = tran;
@@ -850,7 +850,7 @@ namespace EasyAR
             //播放相应的UV动画
             foreach(var trans in m_pcUVMovie)
             {
-                if (trans.name.Equals(pcMoveName))
+                if (trans.name.Equals(pszMovieName))
                 {
                     trans.GetComponent<Animator>().enabled = true;
                 }
@@ -887,9 +887,9 @@ namespace EasyAR
             }
             else
             {
-                int num = UnityEngine.Random.Range(0, m_pcButtonList.Count);
-                m_pcButtonList[num].gameObject.SetActive(true);
-                m_pcLastMusic = m_pcButtonList[num];
+                int n32Index = UnityEngine.Random.Range(0, m_pcButtonList.Count);
+                m_pcButtonList[n32Index].gameObject.SetActive(true);
+                m_pcLastMusic = m_pcButtonList[n32Index];
             }
 
             m_pcLastMusic.GetComponent<AudioSource>().enabled = true;
@@ -931,24 +931,21 @@ namespace EasyAR
         private IEnumerator InitGameObjectFromWWW()
         {
             m_bIsFirstFound = false;
-            pcWWW = new WWW("file:///" + Application.persistentDataPath +"/" + TargetInfo.ChannelId + "/" + TargetInfo.AssetBundleName);
-            yield return pcWWW;
-            if(pcWWW.error != null)
+            m_pcWWW = new WWW("file:///" + Application.persistentDataPath +"/" + TargetInfo.ChannelId + "/" + TargetInfo.AssetBundleName);
+            yield return m_pcWWW;
+            if(m_pcWWW.error != null)
             {
                 Debug.Log("download local target error,target name is " + TargetInfo.Name);
                 m_bIsFirstFound = true;
-                pcWWW.Dispose();
+                m_pcWWW.Dispose();
             }
             else
             {
-                if (pcWWW.isDone)
+                if (m_pcWWW.isDone)
                 {
-                    if (CGLCtrl_GameLogic.Instance.TargetIdAssetbundleDic.ContainsValue(pcWWW.assetBundle))
+                    if (m_pcWWW.assetBundle != null && m_pcWWW.assetBundle.mainAsset != null)
                     {
-                    }
-                    if (pcWWW.assetBundle != null && pcWWW.assetBundle.mainAsset != null)
-                    {
-                        GameObject pcModel = Instantiate(pcWWW.assetBundle.mainAsset) as GameObject;
+                        GameObject pcModel = Instantiate(m_pcWWW.assetBundle.mainAsset) as GameObject;
                         m_pcTransform = pcModel.transform;
                         Init();
                         pcModel.name = TargetInfo.Name;
@@ -971,7 +968,7 @@ namespace EasyAR
                         {
                             //播放初始的动画
                             PlayMovie("Init");
-                            CGameEvent.Broadcast<UInt32, AssetBundle, Transform>(EGameEvent.eGameEvent_TargetFound, TargetInfo.Id, pcWWW.assetBundle, m_pcTransform);
+                            CGameEvent.Broadcast<UInt32, AssetBundle, Transform>(EGameEvent.eGameEvent_TargetFound, TargetInfo.Id, m_pcWWW.assetBundle, m_pcTransform);
                             CGLCtrl_GameLogic.Instance.CurTarget = this.transform.gameObject;
                         }
                         m_bIsLoad = true;
@@ -1044,8 +1041,8 @@ namespace EasyAR
             m_pcTransform = null;
             try
             {
-                pcWWW.assetBundle.Unload(true);
-                pcWWW.Dispose();
+                m_pcWWW.assetBundle.Unload(true);
+                m_pcWWW.Dispose();
                 CGLCtrl_GameLogic.Instance.TargetIdAssetbundleDic.Remove(id);
                 Debug.Log("ClearMemory(),id " + id);
             }

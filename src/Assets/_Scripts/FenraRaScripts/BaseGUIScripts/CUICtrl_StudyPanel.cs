@@ -57,7 +57,7 @@ public class CUICtrl_StudyPanel : CUICtrl_UIPanel
 
     private Vector3 m_pcOriginalSize;
     private Quaternion m_pcOriginalAngle;
-    private bool m_pcIsPlaying = false;
+    private bool m_bIsPlaying = false;
     private bool m_IsRecording = false;
 
     private Button m_pcBackBtn;

@@ -7,19 +7,19 @@ using LitJson;
 
 public class CGOCtrl_LSUIRoot : CUICtrl_UIRoot
 {
-    private static Stack<CPanelRoot> m_sk_PanelContainer;
+    private static Stack<CPanelRoot> s_pcPanelContainer;
 
     private GameObject m_pcLastPanel;
     private CUICtrl_LoginPanel m_pcLoginInPanel;
     private CUICtrl_RegisterPanel m_pcRegisterPanel;
-    private CUICtrl_FindPWDPanel m_pcFinfPWDPanel;
+    private CUICtrl_FindPWDPanel m_pcFindPWDPanel;
     void Awake()
     {
         m_pcLoginInPanel = transform.FindChild("LoginPanel").GetComponent<CUICtrl_LoginPanel>();
         m_pcRegisterPanel = transform.FindChild("RegisterPanel").GetComponent<CUICtrl_RegisterPanel>();
-        m_pcFinfPWDPanel = transform.FindChild("FindPWDPanel").GetComponent<CUICtrl_FindPWDPanel>();
+        m_pcFindPWDPanel = transform.FindChild("FindPWDPanel").GetComponent<CUICtrl_FindPWDPanel>();
 
-        m_sk_PanelContainer = new Stack<CPanelRoot>();
+        s_pcPanelContainer = new Stack<CPanelRoot>();
     }
 
     void Start()
@@ -48,7 +48,7 @@ public class CGOCtrl_LSUIRoot : CUICtrl_UIRoot
     {
         if (m_pcLastPanel != null)
         {
-            m_pcLastPanel.gameObject.SetActive(false);
+            m_pcLastPanel.SetActive(false);
         }
         m_pcLoginInPanel.gameObject.SetActive(true);
         m_pcLastPanel = m_pcLoginInPanel.gameObject;
@@ -58,7 +58,7 @@ public class CGOCtrl_LSUIRoot : CUICtrl_UIRoot
     {
         if (m_pcLastPanel != null)
         {
-            m_pcLastPanel.gameObject.SetActive(false);
+            m_pcLastPanel.SetActive(false);
         }
         m_pcRegisterPanel.gameObject.SetActive(true);
         m_pcLastPanel = m_pcRegisterPanel.gameObject;
@@ -68,10 +68,10 @@ public class CGOCtrl_LSUIRoot : CUICtrl_UIRoot
     {
         if (m_pcLastPanel != null)
         {
-            m_pcLastPanel.gameObject.SetActive(false);
+            m_pcLastPanel.SetActive(false);
         }
-        m_pcFinfPWDPanel.gameObject.SetActive(true);
-        m_pcLastPanel = m_pcFinfPWDPanel.gameObject;
+        m_pcFindPWDPanel.gameObject.SetActive(true);
+        m_pcLastPanel = m_pcFindPWDPanel.gameObject;
     }
     void OnShow_ChannelPanel()
     {

@@ -20,20 +20,20 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
     private CUICtrl_UIPanel m_pcLeaveMessagePanel;
     private CUICtrl_UIPanel m_pcARChannelPanel;
 
-    private Transform m_pcLodingPanel;
+    private Transform m_pcLoadingPanel;
     private Transform m_pcTabPanel;
 
     private Transform m_pcUpdataTip;
-    private CChannelInfo pcCurChannel;
+    private CChannelInfo m_pcCurChannel;
     private GameObject m_pcARStoreGO;
     private GameObject m_pcMyARGO;
     private GameObject m_pcMeGO;
     private Transform m_pcOutlinePanel;
 
-    private bool bIsShowLoginTipPanel = true;
+    private bool m_bIsShowLoginTipPanel = true;
     private Transform m_pcLoginTipPanel;
 
-    private int m_bCurType;
+    private int m_n32CurType;
     void Awake()
     {
         m_pcChannelPanel = transform.FindChild("ChannelPanel").GetComponent<CUICtrl_ChannelPanel>();
@@ -43,7 +43,7 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
         m_pcActiveChannelPanel = transform.FindChild("ActiveChannelPanel").GetComponent<CUICtrl_ActiveChannelPanel>();
         m_pcARChannelPanel = transform.FindChild("ARPanel").GetComponent<CUICtrl_ARPanel>();
         m_pcEnterPasswordPanel = transform.FindChild("EnterPasswordPanel").GetComponent<CUICtrl_EnterPasswordPanel>();
-        m_pcLodingPanel = transform.FindChild("LoadPanel");
+        m_pcLoadingPanel = transform.FindChild("LoadPanel");
         m_pcUpdataTip = transform.FindChild("UpdataTip");
 
         m_pcUpdataTip.GetComponent<Button>().onClick.AddListener(CloseUpdataTip);
@@ -57,7 +57,7 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
         m_pcMyARGO.SetActive(true);
         for (int i = 0; i < 3; i++)
         {
-            UnityEngine.UI.Button btn = m_pcTabPanel.GetChild(i).GetComponent<UnityEngine.UI.Button>();
+            Button btn = m_pcTabPanel.GetChild(i).GetComponent<Button>();
             btn.onClick.AddListener(() => { OnClickKey(btn.gameObject.name); });
         }
         m_pcOutlinePanel = transform.FindChild("OutlinePanel");
@@ -167,10 +167,10 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
                 {
                     return;
                 }
-                if (CGLCtrl_GameLogic.Instance.CurUser.ID == 0 && bIsShowLoginTipPanel)
+                if (CGLCtrl_GameLogic.Instance.CurUser.ID == 0 && m_bIsShowLoginTipPanel)
                 {
                     ShowLoginTipPanel();
-                    bIsShowLoginTipPanel = false;
+                    m_bIsShowLoginTipPanel = false;
                     return;
                 }
                 OnShow_MinePanel();
@@ -289,38 +289,38 @@ public class CUICtrl_MSUIRoot : CUICtrl_UIRoot
     {
         if (num <= 0)
         {
-            m_pcLodingPanel.gameObject.SetActive(false);
+            m_pcLoadingPanel.gameObject.SetActive(false);
         }
         else
         {
-            m_pcLodingPanel.gameObject.SetActive(true);
+            m_pcLoadingPanel.gameObject.SetActive(true);
         }        
     }
 
     private void OnClickYes()
     {
         m_pcUpdataTip.gameObject.SetActive(false);
-        CGLCtrl_GameLogic.Instance.OnUIAsk_UpdateChannelTargetInfoData(pcCurChannel.Id);
+        CGLCtrl_GameLogic.Instance.OnUIAsk_UpdateChannelTargetInfoData(m_pcCurChannel.Id);
     }
     void OnClickNo()
     {
         m_pcUpdataTip.gameObject.SetActive(false);
-        if (m_bCurType == 1)
+        if (m_n32CurType == 1)
         {
             m_pcUpdataTip.gameObject.SetActive(false);
         }
         else
         {
-            CGLCtrl_GameLogic.Instance.OnUIAsk_EnterChannel(pcCurChannel);
+            CGLCtrl_GameLogic.Instance.OnUIAsk_EnterChannel(m_pcCurChannel);
         }
     }
 
     private void ShowUpdataTip(CChannelInfo pcChannel,int type)
     {
-        pcCurChannel = pcChannel;
-        m_bCurType = type;
+        m_pcCurChannel = pcChannel;
+        m_n32CurType = type;
         m_pcUpdataTip.gameObject.SetActive(true);
-        if(m_bCurType == 1)
+        if(m_n32CurType == 1)
         {
             m_pcUpdataTip.GetChild(1).FindChild("Yes").GetComponentInChildren<Text>().text = "立即下载";
             m_pcUpdataTip.GetChild(1).FindChild("No").GetComponentInChildren<Text>().text = "取消下载";

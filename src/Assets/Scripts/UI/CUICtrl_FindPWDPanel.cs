@@ -23,9 +23,8 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
 	private bool m_bClosePanel = false;
 
 	private String phone = String.Empty;
-	private String code = String.Empty;
 
-	private String pszCurCode = String.Empty;
+	private String m_pszCurCode = String.Empty;
 
 
 	void Start()
@@ -96,9 +95,9 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
 		}
 	}
 
-    void ResetPWDRet(int msg)
+    void ResetPWDRet(int n32Ret)
     {
-        if (msg == 0)
+        if (n32Ret == 0)
         {
 			ShowErrorPanel("重置密码成功！");
             phone = String.Empty;
@@ -130,9 +129,9 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
 		transform.FindChild("ErrorPanel").gameObject.SetActive (true);
 	}
 
-    void VerifyPhoneRet(int type)
+    void VerifyPhoneRet(int n32Ret)
     {
-        if(type == 1)
+        if(n32Ret == 1)
         { 
             phone = m_pcTelNumInput.text;
             if (phone == null || phone.Length != 11)
@@ -143,7 +142,7 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
 
             StartCoroutine(SendCode(phone));
         }
-        else if (type == 0)
+        else if (n32Ret == 0)
         {
             ShowErrorPanel("手机号码未注册！");
         }
@@ -188,7 +187,7 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
             return;
         }
 
-        if (code != pszCurCode)
+        if (code != m_pszCurCode)
         {
             ShowErrorPanel("验证码错误！");
             return;
@@ -203,13 +202,13 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
 
     String StringToHanZI(String str)
     {
-        int   cbegin = -1;
+        int   n32Char = -1;
         int   start = -1;
         int   end = -1;
         for (int iorder = 0; iorder < str.Length; iorder++)
         {
-            cbegin = str[iorder];
-            if (cbegin > 19968 && cbegin < 40869)
+            n32Char = str[iorder];
+            if (n32Char > 19968 && n32Char < 40869)
             {
                 if (start >= 0)
                 {
@@ -228,8 +227,7 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
         }
         if (end >= start && end >= 0)
         {
-            String strret = str.Substring(start, end - start + 1);
-            return strret;
+            return str.Substring(start, end - start + 1);
         }
         return "发生未知错误";
     } 
@@ -274,7 +272,7 @@ public class CUICtrl_FindPWDPanel : CUICtrl_UIPanel {
                 ShowErrorPanel("验证码已发送！");
                 m_pcTelNumInput.interactable = false;
                 phone = telephone;
-                pszCurCode = "" + random;
+                m_pszCurCode = "" + random;
                 countdown = 60;
                 m_bBegin = true;
             }

@@ -12,7 +12,7 @@ public class CUICtrl_LoadingPanel : MonoBehaviour
 	private Image m_pcImage;
 	private Text m_pcText;
 
-    private int m_n32CurNUmber = 0;
+    private int m_n32CurFrameIdx = 0;
     public float m_fPlayTime = 1.0f;
     private float m_fTimer = 0.0f;
 
@@ -38,16 +38,16 @@ public class CUICtrl_LoadingPanel : MonoBehaviour
         }
 
         m_fTimer = 0;
-        if (m_n32CurNUmber + 1 >= m_pcSpriteList.Count)
+        if (m_n32CurFrameIdx + 1 >= m_pcSpriteList.Count)
         {
-            m_n32CurNUmber = 0;
+            m_n32CurFrameIdx = 0;
         } 
         else
         {
-            m_n32CurNUmber++;
+            m_n32CurFrameIdx++;
         }
         
-        m_pcImage.sprite = m_pcSpriteList[m_n32CurNUmber];
+        m_pcImage.sprite = m_pcSpriteList[m_n32CurFrameIdx];
     }
 
 	void OnEnable ()
@@ -88,11 +88,10 @@ public class CUICtrl_LoadingPanel : MonoBehaviour
 		if (m_n32TotalNum <= m_n32CurNum) {
 			CGameEvent.Broadcast (EGameEvent.eGameEvent_LoadAllCompplete);
             m_fTimer = 0;
-            m_n32CurNUmber = 0;
+            m_n32CurFrameIdx = 0;
 			m_n32CurNum = 0;
 			m_n32TotalNum = 0;
 			StartCoroutine (CloseLoadingPanel ());
-			return;
 		}
     }
 		

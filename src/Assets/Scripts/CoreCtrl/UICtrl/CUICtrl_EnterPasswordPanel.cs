@@ -27,7 +27,7 @@ public class CUICtrl_EnterPasswordPanel : CUICtrl_UIPanel {
 
     // Use this for initialization
     void Start () {
-        transform.FindChild("Back").GetComponent<Button>().onClick.AddListener(OnClickBtn);
+        transform.FindChild("Back").GetComponent<Button>().onClick.AddListener(OnClickBackBtn);
 
         EventSystem.current.SetSelectedGameObject(m_pcFirstInput.gameObject);
 
@@ -63,10 +63,10 @@ public class CUICtrl_EnterPasswordPanel : CUICtrl_UIPanel {
         CGameEvent.RemoveListener<bool>(EGameEvent.eGameEvent_VerifySetPWD, VerifySetPWD);
     }
 
-    void VerifySetPWD(bool bo)
+    void VerifySetPWD(bool bVerified)
     {
 
-        if(bo)
+        if(bVerified)
         {
             gameObject.SetActive(false);
             m_pcErrorText.gameObject.SetActive(false);
@@ -144,7 +144,7 @@ public class CUICtrl_EnterPasswordPanel : CUICtrl_UIPanel {
         CGLCtrl_GameLogic.Instance.OnUIAsk_VerifySetPWD(pwd);
     }
 
-    void OnClickBtn()
+    void OnClickBackBtn()
     {
         gameObject.SetActive(false);
     }

@@ -71,25 +71,24 @@ public class CUICtrl_MessagePanel : CUICtrl_UIPanel
         m_pcLeaveMessageInfoPanel.gameObject.SetActive(false);
         m_pcSendLeaveMessagePanel.gameObject.SetActive(false);
 
-        Dictionary<uint, CMessage> pcMessageDic = CGLCtrl_GameLogic.Instance.MessageDic;
 
         ClearLeaveMessageListPanel();
 
 
         foreach (KeyValuePair<uint, CMessage> pair in CGLCtrl_GameLogic.Instance.MessageDic)
         {
-            GameObject pcUsageRecord = (GameObject)GameObject.Instantiate(m_pcMessageItem);
+            GameObject pcItemGO = GameObject.Instantiate(m_pcMessageItem);
 
-            pcUsageRecord.transform.GetComponent<LayoutElement>().preferredWidth = Screen.width * 0.9f;
-            pcUsageRecord.transform.GetComponent<LayoutElement>().preferredHeight = Screen.width * 0.9f / 4.3f;
+            pcItemGO.transform.GetComponent<LayoutElement>().preferredWidth = Screen.width * 0.9f;
+            pcItemGO.transform.GetComponent<LayoutElement>().preferredHeight = Screen.width * 0.9f / 4.3f;
 
-            pcUsageRecord.transform.SetParent(m_pcMessageArea);
+            pcItemGO.transform.SetParent(m_pcMessageArea);
 
-            CUICtrl_MessageItem pcUsageRecordItem = pcUsageRecord.transform.GetComponent<CUICtrl_MessageItem>();
-            pcUsageRecordItem.CurMessage = pair.Value;
-            pcUsageRecordItem.Init();
+            CUICtrl_MessageItem pcItemUICtrl = pcItemGO.transform.GetComponent<CUICtrl_MessageItem>();
+            pcItemUICtrl.CurMessage = pair.Value;
+            pcItemUICtrl.Init();
 
-            m_pcMessageItemList.Add(pcUsageRecord.transform);
+            m_pcMessageItemList.Add(pcItemGO.transform);
         }
 
     }

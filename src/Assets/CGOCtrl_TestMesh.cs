@@ -11,9 +11,9 @@ public class CGOCtrl_TestMesh : MonoBehaviour
 
         Vector3[]       vertices = new Vector3[VERTICES_COUNT];
 
-        int             per_count = VERTICES_COUNT - 2;
+        int             triangle_count = VERTICES_COUNT - 2;
 
-        int[]           indices = new int[per_count * 3];
+        int[]           indices = new int[triangle_count * 3];
 
         vertices[0] = new Vector3(0.0f, 0.0f, 0.0f);
         vertices[1] = new Vector3(0.0f, 1.0f, 0.0f);
@@ -24,7 +24,7 @@ public class CGOCtrl_TestMesh : MonoBehaviour
 
         mesh.vertices = vertices;
 
-        for (int n = 0; n < per_count; n++)
+        for (int n = 0; n < triangle_count; n++)
         {
             for (int i = 0; i < 3; i++)
             {

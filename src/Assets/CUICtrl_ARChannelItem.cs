@@ -95,7 +95,7 @@ public class CUICtrl_ARChannelItem : CUICtrl_UIPanel
 
     private void UploadChannelImageComplete(CChannelInfo pcChannelInfo)
     {
-        if ((object)pcChannelInfo != m_pcChannelInfo)
+        if (pcChannelInfo != m_pcChannelInfo)
         {
             return;
         }

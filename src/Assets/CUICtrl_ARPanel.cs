@@ -9,7 +9,7 @@ public class CUICtrl_ARPanel : CUICtrl_UIPanel
 
     public GameObject m_pcChannelTypeBtnPrefab;
 
-    private Transform m_pcChannelTyprBtnContent;
+    private Transform m_pcChannelTypeBtnContent;
 
     private Transform m_pcChannelContent;
 
@@ -33,7 +33,7 @@ public class CUICtrl_ARPanel : CUICtrl_UIPanel
 
     void Awake()
     {
-        m_pcChannelTyprBtnContent = transform.FindChild("TypeList").GetChild(0).GetChild(0).GetChild(0).GetChild(0);
+        m_pcChannelTypeBtnContent = transform.FindChild("TypeList").GetChild(0).GetChild(0).GetChild(0).GetChild(0);
         m_pcChannelContent = transform.FindChild("ChannelList").GetChild(0).GetChild(0).GetChild(0);
 
         m_pcSoundBtn = transform.FindChild("Sound").GetComponent<Button>();
@@ -130,7 +130,6 @@ public class CUICtrl_ARPanel : CUICtrl_UIPanel
 
     private void OnClickChannelTypeBtn(uint type)
     {
-        int n32Num = 0;
         foreach (KeyValuePair<GameObject, uint> pcChannelItemPair in m_pcARChannelItemDic)
         {
             if(type == 0 || type == pcChannelItemPair.Value)
@@ -170,10 +169,10 @@ public class CUICtrl_ARPanel : CUICtrl_UIPanel
             Destroy(m_pcChannelContent.GetChild(i).gameObject);
         }
 
-        int n32Count1 = m_pcChannelTyprBtnContent.childCount;
-        for (int i = n32Count1 - 1; i >= 0; --i)
+        int n32TypeBtnCount = m_pcChannelTypeBtnContent.childCount;
+        for (int i = n32TypeBtnCount - 1; i >= 0; --i)
         {
-            Destroy(m_pcChannelTyprBtnContent.GetChild(i).gameObject);
+            Destroy(m_pcChannelTypeBtnContent.GetChild(i).gameObject);
         }
     }
 
@@ -187,7 +186,7 @@ public class CUICtrl_ARPanel : CUICtrl_UIPanel
         foreach (KeyValuePair<uint, CChannelType> pcChannelTypePair in CGLCtrl_GameLogic.Instance.ChannelTypeDic)
         {
             GameObject pcChannelTypeBtnItemObj = GameObject.Instantiate(m_pcChannelTypeBtnPrefab);
-            pcChannelTypeBtnItemObj.transform.SetParent(m_pcChannelTyprBtnContent);
+            pcChannelTypeBtnItemObj.transform.SetParent(m_pcChannelTypeBtnContent);
             pcChannelTypeBtnItemObj.GetComponent<CUICtrl_TypeBtnItem>().Init(pcChannelTypePair.Value);
         }
     }

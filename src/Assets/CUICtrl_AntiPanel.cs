@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class CUICtrl_AntiPanel : CUICtrl_UIPanel
 {
-    private bool    m_bo_IsJustEnable;
-    private float   m_lo_Timer;
+    private bool    m_bIsJustEnable;
+    private float   m_fTimer;
 
     private GameObject m_pcEnterAnimation;
     private GameObject m_pcLopAnimation;
@@ -15,29 +15,29 @@ public class CUICtrl_AntiPanel : CUICtrl_UIPanel
     }
 	void Start ()
     {
-        m_lo_Timer = 0;
+        m_fTimer = 0;
 	}
 
     void OnEnable()
     {
-        m_bo_IsJustEnable = true;
-        m_lo_Timer = 0;
+        m_bIsJustEnable = true;
+        m_fTimer = 0;
         m_pcEnterAnimation.SetActive(true);
         m_pcLopAnimation.SetActive(false);
     }
 	
 	void Update ()
     {
-        if (m_bo_IsJustEnable == true)
+        if (m_bIsJustEnable)
         {
-            m_lo_Timer += Time.deltaTime;
+            m_fTimer += Time.deltaTime;
 
-            if(m_lo_Timer > 1.7f)
+            if(m_fTimer > 1.7f)
             {
                 m_pcEnterAnimation.SetActive(false);
                 m_pcLopAnimation.SetActive(true);
 
-                m_bo_IsJustEnable = false;
+                m_bIsJustEnable = false;
             }
         }
 	}

@@ -67,7 +67,7 @@ public class LunBo : MonoBehaviour {
                 }
             }
 
-            if (Event.current.type == EventType.mouseDrag && b_IsNewPage == false)
+            if (Event.current.type == EventType.mouseDrag && !b_IsNewPage)
             {
                 touchsecond = Event.current.mousePosition;
 

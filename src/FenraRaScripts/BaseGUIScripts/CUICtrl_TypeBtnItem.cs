@@ -57,12 +57,12 @@ public class CUICtrl_TypeBtnItem : CUICtrl_UIPanel
 
     void OnEnable()
     {
-        CGameEvent.AddListener<uint>((EGameEvent.eGameEvent_OnClickChannelTypeBtn), OnClickChannelTypeBtn);
+        CGameEvent.AddListener<uint>(EGameEvent.eGameEvent_OnClickChannelTypeBtn, OnClickChannelTypeBtn);
     }
 
     void OnDisable()
     {
-        CGameEvent.RemoveListener<uint>((EGameEvent.eGameEvent_OnClickChannelTypeBtn), OnClickChannelTypeBtn);
+        CGameEvent.RemoveListener<uint>(EGameEvent.eGameEvent_OnClickChannelTypeBtn, OnClickChannelTypeBtn);
     }
 
     public void Init(CChannelType pcChannelType)

@@ -277,14 +277,14 @@ namespace OBVOLIX.FenraRa.Tools
 		{
 			if ( null != pszName
 				&& null == pcNode.SelectSingleNode(pszName) )
-				return 0.0f;
+				return 0.0;
 			
 			string szValue = pcNode.InnerText;
 			if ( null != pszName )
 				szValue = pcNode.SelectSingleNode(pszName).InnerText;
 			
 			if ( null == szValue || 0 >= szValue.Length )
-				return 0.0f;
+				return 0.0;
 			
 			try 
 			{
@@ -293,7 +293,7 @@ namespace OBVOLIX.FenraRa.Tools
 			catch( Exception e)
 			{
 				Debug.LogError("CTools.GetDoubleFromXMLNode() errormsg:" + e.Message);
-				return 0.0f;
+				return 0.0;
 			}
 		}
 

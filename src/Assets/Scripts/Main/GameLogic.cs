@@ -33,11 +33,11 @@ public class CGLCtrl_GameLogic
     CChannelInfo m_pcCurChannelInfo;
     CClientInfo m_pcClientInfo;
     string m_pszSessionId;
-    string m_pcPhotoName;
+    string m_pszPhotoName;
     string m_pszHighPWD;
     int m_n32ProtectTime;
-    float m_n32ProtectTimer;
-    float m_n32LastProtectTimer;
+    float m_fProtectTimer;
+    float m_fLastProtectTimer;
     bool m_bRememberPWD;
     bool m_bAutoLogin;
     bool m_bOpenChannelPanel;
@@ -276,8 +276,8 @@ public class CGLCtrl_GameLogic
 
     public string PhotoName
     {
-        get { return m_pcPhotoName; }
-        set { m_pcPhotoName = value; }
+        get { return m_pszPhotoName; }
+        set { m_pszPhotoName = value; }
     }
 
     public CGOCtrl_ObjMgr CurObjMgr
@@ -387,22 +387,22 @@ public class CGLCtrl_GameLogic
         {
             return;
         }
-        if (m_n32LastProtectTimer >= m_n32ProtectTime)
+        if (m_fLastProtectTimer >= m_n32ProtectTime)
         {
             CGameEvent.Broadcast(EGameEvent.eGameEvent_EnterProtect);
         }
         else
         {
-            m_n32ProtectTimer += Time.deltaTime;
-            if (60 <= m_n32ProtectTimer)
+            m_fProtectTimer += Time.deltaTime;
+            if (60 <= m_fProtectTimer)
             {
-                m_n32LastProtectTimer++;
-                if (m_n32LastProtectTimer >= m_n32ProtectTime)
+                m_fLastProtectTimer++;
+                if (m_fLastProtectTimer >= m_n32ProtectTime)
                 {
                     CGameEvent.Broadcast(EGameEvent.eGameEvent_EnterProtect);
                 }
                 SaveConf();
-                m_n32ProtectTimer = 0;
+                m_fProtectTimer = 0;
             }
         }
     }
@@ -457,11 +457,11 @@ public class CGLCtrl_GameLogic
 
     void OnGameEvent_UploadTargetStart(uint id, int num)
     {
-        SDowanloadTargetNumber Temp = new SDowanloadTargetNumber();
-        Temp.ChannelId = id;
-        Temp.TotalNumber = num;
-        Temp.CurNumber = 0;
-        DownladTargetNumberDic[id] = Temp;
+        SDowanloadTargetNumber pcDownloadTargetNumber = new SDowanloadTargetNumber();
+        pcDownloadTargetNumber.ChannelId = id;
+        pcDownloadTargetNumber.TotalNumber = num;
+        pcDownloadTargetNumber.CurNumber = 0;
+        DownladTargetNumberDic[id] = pcDownloadTargetNumber;
 
         if (num<=0)
         {
@@ -804,7 +804,6 @@ public class CGLCtrl_GameLogic
         }
         else if (www.isDone)
         {
-            JsonData JsonData = JsonMapper.ToObject(www.text);
             List<CMessage> messageList = JsonMapper.ToObject<List<CMessage>>(www.text);
             MessageDic.Clear();
             foreach (CMessage message in messageList)
@@ -861,10 +860,10 @@ public class CGLCtrl_GameLogic
         }
     }
 
-    IEnumerator UpdateChannelTargetInfoData(uint pcChannelId)
+    IEnumerator UpdateChannelTargetInfoData(uint un32ChannelId)
     {
-        string url = ServerURL + "channelInfo/targetInfoListApi.do;?ChannelId=" + pcChannelId; 
-        string dirPath = Application.persistentDataPath + "/" + pcChannelId;
+        string url = ServerURL + "channelInfo/targetInfoListApi.do;?ChannelId=" + un32ChannelId; 
+        string dirPath = Application.persistentDataPath + "/" + un32ChannelId;
         string filePath = null;
         WWW www = new WWW(url);
         yield return www;
@@ -881,17 +880,17 @@ public class CGLCtrl_GameLogic
             for (int i = 0; i < JsonData.Count; ++i)
             {
                 CTargetInfo pcTargetInfo = new CTargetInfo();
-                pcTargetInfo.JsonToDate(JsonData[i], pcChannelId);
+                pcTargetInfo.JsonToDate(JsonData[i], un32ChannelId);
                 pcTargetInfoList.Add(pcTargetInfo);
             }
-            NetTargetInfoDic[pcChannelId] = pcTargetInfoList;
+            NetTargetInfoDic[un32ChannelId] = pcTargetInfoList;
 
             int num = 0;
             foreach (CTargetInfo targetInfo in pcTargetInfoList)
             {
                 bool bNeedUpdate = false;
                 STempLoadTargetInfo pcTempLoadTargetInfo = new STempLoadTargetInfo();
-                pcTempLoadTargetInfo.m_un32ChannelId = pcChannelId;
+                pcTempLoadTargetInfo.m_un32ChannelId = un32ChannelId;
                 pcTempLoadTargetInfo.m_un32TargetId = targetInfo.Id;
 
                 if (targetInfo.RecognitionPictureName.Length > 0 && !File.Exists(dirPath + "/" + targetInfo.RecognitionPictureName))
@@ -920,7 +919,7 @@ public class CGLCtrl_GameLogic
                     pcLoadFileList.Add(pcTempLoadTargetInfo);
                 }
             }
-            CGameEvent.Broadcast<uint, int>(EGameEvent.eGameEvent_UploadTargetStart, pcChannelId, num);
+            CGameEvent.Broadcast<uint, int>(EGameEvent.eGameEvent_UploadTargetStart, un32ChannelId, num);
 
             foreach (STempLoadTargetInfo info in pcLoadFileList)
             {
@@ -928,7 +927,7 @@ public class CGLCtrl_GameLogic
                 {
                     url = ServerURL + "channelInfo/downloadApi.do;jsessionid=" + m_pszSessionId + "?fileName=Channels/" + info.m_pszPicName;
                     filePath = dirPath + "/" + info.m_pszPicName;
-                    CDownloadInfo pcDownloadInfo = new CDownloadInfo(dirPath, url, filePath, pcChannelId);
+                    CDownloadInfo pcDownloadInfo = new CDownloadInfo(dirPath, url, filePath, un32ChannelId);
                     DownloadQueue.Enqueue(pcDownloadInfo);
                 }
 
@@ -936,14 +935,14 @@ public class CGLCtrl_GameLogic
                 {
                     url = ServerURL + "channelInfo/downloadApi.do;jsessionid=" + m_pszSessionId + "?fileName=Channels/" + info.m_pszAssetName;
                     filePath = dirPath + "/" + info.m_pszAssetName;
-                    CDownloadInfo pcDownloadInfo = new CDownloadInfo(dirPath, url, filePath, pcChannelId);
+                    CDownloadInfo pcDownloadInfo = new CDownloadInfo(dirPath, url, filePath, un32ChannelId);
                     DownloadQueue.Enqueue(pcDownloadInfo);
                 }
                 if (null != info.m_pszPicName2 && 0 < info.m_pszPicName2.Length)
                 {
                     url = ServerURL + "channelInfo/downloadApi.do;jsessionid=" + m_pszSessionId + "?fileName=Channels/" + info.m_pszPicName2;
                     filePath = dirPath + "/" + info.m_pszPicName2;
-                    CDownloadInfo pcDownloadInfo = new CDownloadInfo(dirPath, url, filePath, pcChannelId);
+                    CDownloadInfo pcDownloadInfo = new CDownloadInfo(dirPath, url, filePath, un32ChannelId);
                     DownloadQueue.Enqueue(pcDownloadInfo);
                 }
             }
@@ -973,41 +972,41 @@ public class CGLCtrl_GameLogic
         }
     }
 
-    IEnumerator DownTarget(CDownloadInfo pcDownloadInfos)
+    IEnumerator DownTarget(CDownloadInfo pcDownloadInfo)
     {
-        if (File.Exists(pcDownloadInfos.m_pszFilePath))
+        if (File.Exists(pcDownloadInfo.m_pszFilePath))
         {
-            CGameEvent.Broadcast<uint>(EGameEvent.eGameEvent_UploadTargetOne, pcDownloadInfos.m_uint32ChannelId);
+            CGameEvent.Broadcast<uint>(EGameEvent.eGameEvent_UploadTargetOne, pcDownloadInfo.m_uint32ChannelId);
             m_n32CurDownloadingNum--;
             yield break;
         }
 
-        WWW www = new WWW(pcDownloadInfos.m_pszURL);
+        WWW www = new WWW(pcDownloadInfo.m_pszURL);
         yield return www;
         if (www.error != null)
         {
-            DownloadQueue.Enqueue(pcDownloadInfos);
+            DownloadQueue.Enqueue(pcDownloadInfo);
             m_n32CurDownloadingNum--;
             Debug.Log(www.error);
             SaveErrorInfo("DownTarget :" + www.error);
         }
         else if (www.isDone)
         {
-            if (File.Exists(pcDownloadInfos.m_pszFilePath))
+            if (File.Exists(pcDownloadInfo.m_pszFilePath))
             {
-                File.Delete(pcDownloadInfos.m_pszFilePath);
+                File.Delete(pcDownloadInfo.m_pszFilePath);
             }
 
-            if (!Directory.Exists(pcDownloadInfos.m_pszDirPath))
+            if (!Directory.Exists(pcDownloadInfo.m_pszDirPath))
             {
-                Directory.CreateDirectory(pcDownloadInfos.m_pszDirPath);
+                Directory.CreateDirectory(pcDownloadInfo.m_pszDirPath);
             }
 
-            FileStream pcFS = File.Create(pcDownloadInfos.m_pszFilePath);
+            FileStream pcFS = File.Create(pcDownloadInfo.m_pszFilePath);
             pcFS.Write(www.bytes, 0, www.bytesDownloaded);
             pcFS.Close();
 
-            CGameEvent.Broadcast<uint>(EGameEvent.eGameEvent_UploadTargetOne, pcDownloadInfos.m_uint32ChannelId);
+            CGameEvent.Broadcast<uint>(EGameEvent.eGameEvent_UploadTargetOne, pcDownloadInfo.m_uint32ChannelId);
             m_n32CurDownloadingNum--;
         }
     }
@@ -1082,7 +1081,7 @@ public class CGLCtrl_GameLogic
     {
         if (MessageDic.ContainsKey(pcMessage.Id))
         {
-            return -65503;
+            return (int)EErrorCode.eEC_TheMessageExist;
         }
 
         MessageDic.Add(pcMessage.Id, pcMessage);
@@ -1146,12 +1145,12 @@ public class CGLCtrl_GameLogic
         {
             JsonData JsonData = JsonMapper.ToObject(www.text);
 
-            int n32msge = int.Parse(JsonData["ID"].ToString());
-            if(n32msge > 0)
+            int n32Ret = int.Parse(JsonData["ID"].ToString());
+            if(n32Ret > 0)
             {
                 CurUser = user;
                 CurUser.Type = 0;
-                CurUser.ID = n32msge;
+                CurUser.ID = n32Ret;
                 CurUser.Account = JsonData["Account"].ToString();
                 CurUser.Area = JsonData["Area"].ToString();
                 CurUser.UserName = JsonData["UserName"].ToString();
@@ -1170,8 +1169,7 @@ public class CGLCtrl_GameLogic
                         {
                             string s = entry.Value.Substring(0, entry.Value.IndexOf(";"));
                             int x = s.IndexOf("=");
-                            string pszSessionValue = s.Substring(x + 1, s.Length - x - 1);
-                            m_pszSessionId = pszSessionValue;
+                            m_pszSessionId = s.Substring(x + 1, s.Length - x - 1);
                         }
                     }
                 }
@@ -1182,7 +1180,7 @@ public class CGLCtrl_GameLogic
                 m_bIsUpdataUserChannelList = true;
                 SaveUserConf();
             }
-            CGameEvent.Broadcast<int, int>(EGameEvent.eGameEvent_LoginRet, n32msge, 0);
+            CGameEvent.Broadcast<int, int>(EGameEvent.eGameEvent_LoginRet, n32Ret, 0);
         }
         else
         {
@@ -1205,13 +1203,11 @@ public class CGLCtrl_GameLogic
                 }
             }
             NetWorkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
-            int Length = NetWorkInterfaces.Length;
-            currentNI = currentNI ?? NetWorkInterfaces[Length - 1];
+            currentNI = currentNI ?? NetWorkInterfaces[NetWorkInterfaces.Length - 1];
             user.MacAddress = currentNI.GetPhysicalAddress().ToString();
         }
-        catch (Exception e)
+        catch (Exception)
         {
-            ;
         }
     }
 
@@ -1279,11 +1275,11 @@ public class CGLCtrl_GameLogic
         {
             JsonData JsonData = JsonMapper.ToObject(www.text);
 
-            int n32msge = int.Parse(JsonData["ID"].ToString());
-            if(n32msge > 0)
+            int n32Ret = int.Parse(JsonData["ID"].ToString());
+            if(n32Ret > 0)
             {
                 CurUser = user;
-                CurUser.ID = n32msge;
+                CurUser.ID = n32Ret;
                 CurUser.Area = JsonData["Area"].ToString();
                 CurUser.UserName = JsonData["UserName"].ToString();
                 CurUser.Birthday = int.Parse(JsonData["Birthday"].ToString());
@@ -1300,8 +1296,7 @@ public class CGLCtrl_GameLogic
                         {
                             string s = entry.Value.Substring(0, entry.Value.IndexOf(";"));
                             int x = s.IndexOf("=");
-                            string pszSessionValue = s.Substring(x + 1, s.Length - x - 1);
-                            m_pszSessionId = pszSessionValue;
+                            m_pszSessionId = s.Substring(x + 1, s.Length - x - 1);
                         }
                     }
                 }
@@ -1313,7 +1308,7 @@ public class CGLCtrl_GameLogic
                 RememberPWD = true;
                 SaveUserConf();
             }
-            CGameEvent.Broadcast<int, int>(EGameEvent.eGameEvent_LoginRet, n32msge, 1);
+            CGameEvent.Broadcast<int, int>(EGameEvent.eGameEvent_LoginRet, n32Ret, 1);
         }
         else
         {
@@ -1328,7 +1323,7 @@ public class CGLCtrl_GameLogic
         if (!File.Exists(filePath))
         {
             m_n32ProtectTime = 0;
-            m_n32LastProtectTimer = 0;
+            m_fLastProtectTimer = 0;
         }
         else
         {
@@ -1338,15 +1333,15 @@ public class CGLCtrl_GameLogic
             m_n32ProtectTime = CTools.GetInt32FromXMLNode(pcNode, "ProtectTime");
             m_pszHighPWD = CTools.GetStringFromXMLNode(pcNode, "HighPWD");
 
-            int n32CurDate = CTools.GetInt32FromXMLNode(pcNode, "LastData");
+            int n32LastDate = CTools.GetInt32FromXMLNode(pcNode, "LastData");
             int n32RealDate = int.Parse(string.Empty + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day);
-            if (n32CurDate != n32RealDate)
+            if (n32LastDate != n32RealDate)
             {
-                m_n32LastProtectTimer = 0;
+                m_fLastProtectTimer = 0;
             }
             else
             {
-                m_n32LastProtectTimer = CTools.GetFloatFromXMLNode(pcNode, "ProtectTimer");
+                m_fLastProtectTimer = CTools.GetFloatFromXMLNode(pcNode, "ProtectTimer");
             }
         }
     }
@@ -1355,10 +1350,7 @@ public class CGLCtrl_GameLogic
     {
         //读取本地配置
         string filePath = Application.persistentDataPath + "/UserConf.xml";
-        if (!File.Exists(filePath))
-        {
-        }
-        else
+        if (File.Exists(filePath))
         {
             XmlDocument pcConf = new XmlDocument();
             pcConf.Load("file://" + filePath);
@@ -1426,8 +1418,7 @@ public class CGLCtrl_GameLogic
 
         if (RememberPWD)
         {
-            int n32Type = CurUser.Type;
-            if (n32Type == 0)
+            if (CurUser.Type == 0)
             {
                 pcWriter.WriteElementString("LastLoginType", "4");
             }
@@ -1497,7 +1488,7 @@ public class CGLCtrl_GameLogic
 
         pcWriter.WriteElementString("ProtectTime", m_n32ProtectTime.ToString());
         pcWriter.WriteElementString("LastData", string.Empty + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day);
-        pcWriter.WriteElementString("ProtectTimer", m_n32LastProtectTimer.ToString(CultureInfo.InvariantCulture));
+        pcWriter.WriteElementString("ProtectTimer", m_fLastProtectTimer.ToString(CultureInfo.InvariantCulture));
         pcWriter.WriteElementString("HighPWD", m_pszHighPWD);
 
         pcWriter.WriteEndElement();
@@ -1553,17 +1544,17 @@ public class CGLCtrl_GameLogic
         }
         else if (www.isDone)
         {
-            int n32msge = int.Parse(www.text);
+            int n32Ret = int.Parse(www.text);
             OnUIAsk_Login(pcRegisterUser);
-            CGameEvent.Broadcast<int>(EGameEvent.eGameEvent_RegisterRet, n32msge);
+            CGameEvent.Broadcast<int>(EGameEvent.eGameEvent_RegisterRet, n32Ret);
         }
     }
 
-    IEnumerator UpdateUser(CUser pcRegisterUser)
+    IEnumerator UpdateUser(CUser pcUser)
     {
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");
-        byte[] body = Encoding.UTF8.GetBytes(pcRegisterUser.ToJsonData());
+        byte[] body = Encoding.UTF8.GetBytes(pcUser.ToJsonData());
         WWW www = new WWW(ServerURL + "tuser/editinfo.do", body, headers);
         yield return www;
 
@@ -1589,8 +1580,8 @@ public class CGLCtrl_GameLogic
         }
         else if (www.isDone)
         {
-            int n32msge = int.Parse(www.text);
-            CGameEvent.Broadcast<int>(EGameEvent.eGameEvent_VerifyPhoneRet, n32msge);
+            int n32Ret = int.Parse(www.text);
+            CGameEvent.Broadcast<int>(EGameEvent.eGameEvent_VerifyPhoneRet, n32Ret);
         }
     }
 
@@ -1612,8 +1603,8 @@ public class CGLCtrl_GameLogic
         }
         else if (www.isDone)
         {
-            int n32msge = int.Parse(www.text);
-            CGameEvent.Broadcast<int>(EGameEvent.eGameEvent_ResetPWDRet, n32msge);
+            int n32Ret = int.Parse(www.text);
+            CGameEvent.Broadcast<int>(EGameEvent.eGameEvent_ResetPWDRet, n32Ret);
         }
     }
 
@@ -1880,8 +1871,7 @@ public class CGLCtrl_GameLogic
             UpdateLocalChannelVersion(pcLocalChannelInfo);
         }
         string strFile = File.ReadAllText(dirPath);
-        CLocalChannelVersionInfo local = JsonMapper.ToObject<CLocalChannelVersionInfo>(strFile);
-        return local;
+        return JsonMapper.ToObject<CLocalChannelVersionInfo>(strFile);
     }
 
     public void UpdateLocalChannelVersion(CLocalChannelVersionInfo pcInfo)
@@ -2018,10 +2008,10 @@ public class CGLCtrl_GameLogic
         {
             JsonData JsonData = JsonMapper.ToObject(www.text);
 
-            int n32msge = int.Parse(JsonData["ID"].ToString());
-            if(n32msge > 0)
+            int n32Ret = int.Parse(JsonData["ID"].ToString());
+            if(n32Ret > 0)
             {
-                CurUser.ID = n32msge;
+                CurUser.ID = n32Ret;
                 CurUser.Account = JsonData["Account"].ToString();
                 CurUser.Area = JsonData["Area"].ToString();
                 CurUser.UserName = JsonData["UserName"].ToString();
@@ -2038,8 +2028,7 @@ public class CGLCtrl_GameLogic
                         {
                             string s = entry.Value.Substring(0, entry.Value.IndexOf(";"));
                             int x = s.IndexOf("=");
-                            string pszSessionValue = s.Substring(x + 1, s.Length - x - 1);
-                            m_pszSessionId = pszSessionValue;
+                            m_pszSessionId = s.Substring(x + 1, s.Length - x - 1);
                         }
                     }
                 }
@@ -2071,8 +2060,8 @@ public class CGLCtrl_GameLogic
             pcValidNameList.Add(targetinfo.RecognitionPictureName2);
         }
 
-        string[] filePath = Directory.GetFiles(dirPath);
-        foreach (string path in filePath)
+        string[] pszFilePaths = Directory.GetFiles(dirPath);
+        foreach (string path in pszFilePaths)
         {
             char[] ch = { '\\', '/' };
             if (!pcValidNameList.Contains(path.Substring(path.LastIndexOfAny(ch) + 1)))
@@ -2267,7 +2256,7 @@ public class CGLCtrl_GameLogic
     }
 
     //登入成功
-    public void OnUIAsk_LoginIn(bool psIsRememberPW)
+    public void OnUIAsk_LoginIn(bool bIsRememberPW)
     {
         CurGameState = EGameState.eGameState_Main;
     }
@@ -2445,9 +2434,9 @@ public class CGLCtrl_GameLogic
         VerifySetPWD(str);
     }
 
-    public void OnUIAsk_ViewDetailed(CMessage pcMeaasge)
+    public void OnUIAsk_ViewDetailed(CMessage pcMessage)
     {
-        CGameEvent.Broadcast<CMessage>(EGameEvent.eGameEvent_ViewDetailed, pcMeaasge);
+        CGameEvent.Broadcast<CMessage>(EGameEvent.eGameEvent_ViewDetailed, pcMessage);
     }
 
     //请求开启AR区页面
@@ -2456,9 +2445,9 @@ public class CGLCtrl_GameLogic
         CGameEvent.Broadcast(EGameEvent.eGameEvent_ShowActiveChannelInfoPanel);
     }
 
-    public void OnUIAsk_UpdateChannelTargetInfoData(uint pcChannelId)
+    public void OnUIAsk_UpdateChannelTargetInfoData(uint un32ChannelId)
     {
-        StartCoroutine(UpdateChannelTargetInfoData(pcChannelId));
+        StartCoroutine(UpdateChannelTargetInfoData(un32ChannelId));
     }
 
     public void OnUIAsk_EnterChannel(CChannelInfo pcChannelInfo)

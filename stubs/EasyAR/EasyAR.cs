@@ -48,7 +48,6 @@ namespace EasyAR
 
         public Vector2 Size = Vector2.one;
         internal string Path;
-        internal string TargetName;
         internal bool Found;
         List<ImageTrackerBaseBehaviour> m_pcLoaders = new List<ImageTrackerBaseBehaviour>();
         ImageTrackerBaseBehaviour m_pcBindTracker;
@@ -61,7 +60,6 @@ namespace EasyAR
         public bool SetupWithImage(string pszPath, StorageType eStorageType, string pszName)
         {
             Path = pszPath;
-            TargetName = pszName;
             return true;
         }
 

@@ -208,7 +208,7 @@ public static class CLevels
         Transform pcChannel = Go(pcR, "ChannelPanel").transform;
         Add<CUICtrl_ChannelPanel>(pcChannel.gameObject).m_pcChannelItemPrefab = ChannelItemPrefab();
         Transform pcContent = Chain(Img(pcChannel, "Image").transform, "ScrollRect", "ViewPoint", "ChannelContent");
-        pcContent = Add<GridLayoutGroup>(pcContent.gameObject).transform;
+        Add<GridLayoutGroup>(pcContent.gameObject);
         Btn(pcContent, "AddChannelBtn", "+ 添加AR");
         Transform pcTop = Go(pcChannel, "Top").transform;
         Txt(pcTop, "Title", "我的AR");

@@ -237,9 +237,9 @@ public static class CPlayer
     }
 
     //one finger: mouse down, drag in a few steps, up (a touch and the mouse, as a phone reports it)
-    static string Drag(float[] af)
+    static string Drag(float[] afCoords)
     {
-        Vector2 vec2From = new Vector2(af[0], af[1]), vec2To = new Vector2(af[2], af[3]), vec2Last = vec2From;
+        Vector2 vec2From = new Vector2(afCoords[0], afCoords[1]), vec2To = new Vector2(afCoords[2], afCoords[3]), vec2Last = vec2From;
         const int n32Steps = 5;
         Input.SetMousePosition(vec2From);
         Input.SetMouseButton(0, true);
@@ -248,11 +248,11 @@ public static class CPlayer
         Frame();
         for (int i = 1; i <= n32Steps; i++)
         {
-            Vector2 vec2 = Vector2.Lerp(vec2From, vec2To, (float)i / n32Steps);
-            Input.SetMousePosition(vec2);
-            Input.SetTouches(new Touch(0, vec2, TouchPhase.Moved, vec2 - vec2Last));
-            CEngineHost.QueueEvent(new Event(EventType.MouseDrag, Gui(vec2)) { delta = Gui(vec2) - Gui(vec2Last) });
-            vec2Last = vec2;
+            Vector2 vec2Step = Vector2.Lerp(vec2From, vec2To, (float)i / n32Steps);
+            Input.SetMousePosition(vec2Step);
+            Input.SetTouches(new Touch(0, vec2Step, TouchPhase.Moved, vec2Step - vec2Last));
+            CEngineHost.QueueEvent(new Event(EventType.MouseDrag, Gui(vec2Step)) { delta = Gui(vec2Step) - Gui(vec2Last) });
+            vec2Last = vec2Step;
             Frame();
         }
         Input.SetTouches(new Touch(0, vec2To, TouchPhase.Ended));

@@ -116,7 +116,7 @@ namespace UnityEngine
             Debug.LogError("Mesh." + name + " is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
             return old;
         }
-        bool Indices(int[] a)
+        bool IndicesInRange(int[] a)
         {
             if (a == null || a.All(i => i >= 0 && i < m_Vertices.Length)) return true;
             Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices.");
@@ -149,12 +149,12 @@ namespace UnityEngine
         public int[] triangles
         {
             get { return m_SubMeshes.SelectMany(s => s).ToArray(); }
-            set { if (Indices(value)) m_SubMeshes = new List<int[]> { Copy(value) }; }
+            set { if (IndicesInRange(value)) m_SubMeshes = new List<int[]> { Copy(value) }; }
         }
         public int[] GetTriangles(int submesh) { return Copy(m_SubMeshes[submesh]); }
         public void SetTriangles(int[] triangles, int submesh)
         {
-            if (!Indices(triangles)) return;
+            if (!IndicesInRange(triangles)) return;
             if (submesh >= m_SubMeshes.Count) subMeshCount = submesh + 1;
             m_SubMeshes[submesh] = Copy(triangles);
         }
@@ -225,7 +225,7 @@ namespace UnityEngine
         public void AddClip(AnimationClip clip, string newName)
         {
             if (clip == null) return;
-            if (clip.name != newName) { AnimationClip c = new AnimationClip { name = newName, length = clip.length }; clip = c; }
+            if (clip.name != newName) clip = new AnimationClip { name = newName, length = clip.length };
             m_Clips.RemoveAll(c => c.name == newName);
             m_Clips.Add(clip);
         }
@@ -238,9 +238,9 @@ namespace UnityEngine
         }
         public bool isPlaying { get { return m_Playing != null && m_EnabledState && Time.time < m_Start + 1f; } }
         public bool IsPlaying(string name) { return isPlaying && m_Playing.name == name; }
-        public bool Play() { return clip != null && Start(clip); }
-        public bool Play(string animation) { AnimationClip c = GetClip(animation); return c != null && Start(c); }
-        bool Start(AnimationClip c)
+        public bool Play() { return clip != null && Begin(clip); }
+        public bool Play(string animation) { AnimationClip c = GetClip(animation); return c != null && Begin(c); }
+        bool Begin(AnimationClip c)
         {
             if (!m_EnabledState) return false;
             m_Playing = c; m_Start = Time.time;
@@ -249,7 +249,7 @@ namespace UnityEngine
         public void Stop() { m_Playing = null; }
         public void Stop(string name) { if (m_Playing != null && m_Playing.name == name) m_Playing = null; }
         public IEnumerator GetEnumerator() { return m_Clips.Select(c => new AnimationState(c) { enabled = IsPlaying(c.name) }).ToList().GetEnumerator(); }
-        internal override void EngineOnEnable() { if (playAutomatically && clip != null) Start(clip); }
+        internal override void EngineOnEnable() { if (playAutomatically && clip != null) Begin(clip); }
     }
 
     public sealed class AudioClip : Object

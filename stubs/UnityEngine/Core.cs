@@ -33,7 +33,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object o = other as Object;
-            if (o == null && other != null && !(other is Object)) return false;
+            if (other != null && !(other is Object)) return false;
             return Same(this, o);
         }
         static bool Same(Object a, Object b)
@@ -415,7 +415,7 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
-            Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance as IEqualityComparer<Object>);
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             s_Defer++;
             GameObject root;
             try
@@ -579,8 +579,7 @@ namespace UnityEngine
         internal static Dictionary<string, Action> s_Levels = new Dictionary<string, Action>();
         internal static List<Event> s_Events = new List<Event>();
         public static bool QuitRequested { get; set; }
-        public static event Action Quitting;
-        internal static void Quit() { QuitRequested = true; if (Quitting != null) Quitting(); }
+        internal static void Quit() { QuitRequested = true; }
 
         public static void RegisterLevel(string name, Action builder) { s_Levels[name] = builder; }
         public static void LoadLevelNow(string name) { Engine.LoadLevel(name); }
@@ -607,10 +606,6 @@ namespace UnityEngine
 
         public static GameObject CreatePrefab(string name) { return new GameObject(name, false); }
         public static void QueueEvent(Event e) { s_Events.Add(e); }
-        public static IEnumerable<GameObject> SceneObjects
-        {
-            get { return Roots.SelectMany(r => r.transform.Subtree()).ToArray(); }
-        }
         public static GameObject[] Roots
         {
             get { return Engine.s_Objects.Where(g => g.m_InScene && g.transform.parent == null).ToArray(); }

@@ -13,11 +13,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> m_Calls = new List<Delegate>();
         public void RemoveAllListeners() { m_Calls.Clear(); }
-        public int GetListenerCount() { return m_Calls.Count; }
-        internal void Fire(params object[] args)
-        {
-            foreach (Delegate d in m_Calls.ToArray()) d.DynamicInvoke(args);
-        }
     }
 
     [Serializable]
